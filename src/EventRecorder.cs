@@ -98,8 +98,8 @@ public class EventRecorder {
 		string serializedString = "Time;Type;Name;UpgradeName;UpgradeType;Value\n";
 		foreach (var evt in Recorder.events)
 		{
-			string upgradeName = evt.upgrade != null ? evt.upgrade.Name : "";
-			int upgradeType = evt.upgrade != null ? (int)evt.upgrade.Type : 0;
+			string upgradeName = !evt.upgrade.IsInvalid ? evt.upgrade.Name : "";
+			int upgradeType = !evt.upgrade.IsInvalid ? (int)evt.upgrade.Type : 0;
 			// Fields are not escaped, so names must not contain ';' or newlines. Time and value
 			// use current-culture formatting, and reading parses with the current culture, so both
 			// must match.

@@ -69,7 +69,7 @@ public struct IncrementalMultiplierFrozen : Pomelo.Serialization.IKeyBasedSerial
 	    		}
 	    		else if(this.TargetType == IncrementalMultiplierTarget.AutoTapsPerSecond)
 	    		{
-	    			this.displayDescription = I2.Loc.ScriptLocalization.MultiplierAutoTapsPerSecond.Replace("{Value}", GuiHelper.FormatGeneration(new IncrementalAmount(IncrementalCurrency.Taps, this.Value), period: 1));
+	    			this.displayDescription = I2.Loc.ScriptLocalization.MultiplierAutoTapsPerSecond.Replace("{Value}", GuiHelper.FormatGeneration(new IncrementalAmount(IncrementalCurrency.Taps, this.Value), generationPeriod: 1));
 	    		}
 				else if(this.TargetType == IncrementalMultiplierTarget.Taps)
 	    		{

@@ -41,7 +41,7 @@ public class ShopPanelItem : MonoBehaviour
         // If unaffordable, the hard-currency prompt opens instead of buying.
         if (item.CanBuy())
         {
-            item.Buy(waggle: true);
+            item.Buy(gui: true);
             Gui.Views.Shop.UpdateState();
 
             if (BuyAudio)

@@ -88,7 +88,7 @@ public class StartTutorialPanel : Panel {
     BuyFarm.gameObject.SetActive (false);
     var farm = Game.Instance.Incremental.GetBuildingOfType (ResourceList<BuildingType, BuildingTypes>.ByName ("Workplace1"));
     var hud = Gui.Views.BuildingStats.GetBuildingHud (farm);
-    Game.Instance.WorldCamera.LookAt (hud.BuildingBehaviour.transform.position + GameVars.BuildingCenterOffset);
+    Game.Instance.WorldCamera.LookAt (hud.BuildingBehaviour.transform.position + GameVars.BuildingCenterOffset, CameraTransitionTime);
     Game.Instance.WorldCamera.Distance = 100;
     Game.Instance.WorldCamera.TransitionFromCustom (Game.Instance.WorldCamera.CustomFollow, CameraTransitionTime);
     while (Gui.Views.BuildingCreate.Visible) {

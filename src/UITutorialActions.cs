@@ -46,7 +46,7 @@ public class UITutorialActions : MonoBehaviour
 		if (b != null)
 		{
 			BuildingHUDStats hud = Gui.Views.BuildingStats.GetBuildingHud(b);
-			Game.Instance.WorldCamera.LookAt(hud.BuildingBehaviour.transform.position + GameVars.BuildingCenterOffset);
+			Game.Instance.WorldCamera.LookAt(hud.BuildingBehaviour.transform.position + GameVars.BuildingCenterOffset, m_CameraTransitionTime);
 			Game.Instance.WorldCamera.Distance = 100f;
 
 			// Runs after the target and distance are set, so the transition heads to the new

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Gui.Views;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -165,7 +164,7 @@ public class WorldInput : GuiView, IPointerClickHandler, IDragHandler, IScrollHa
 
                     be.Building.Tap();
 
-                    BuildingStats.GetBuildingHud( be.Building ).Tap();
+                    Gui.Views.BuildingStats.GetBuildingHud( be.Building ).Tap();
                 }
             }
             else if(layer == Layer.Ovni)

@@ -1,0 +1,298 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Achievements;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Playables;
+using UnityEngine.UI;
+
+/// <summary>
+/// What the scene files would hold: for every scene the scripts load, the objects they expect in it.
+/// Fields left null are filled with blank placeholders by the engine when the scene loads.
+/// </summary>
+public static class SceneBuilders
+{
+    public const string FirstScene = "Main";
+    const float PlanetRadius = 50;
+    // Camera pitch in degrees: the planet is seen a little from above.
+    const float CameraPitch = 25;
+
+    // The timelines that scripts play on a view by name (GuiView finds its "Timeline<Key>" children).
+    static readonly Dictionary<string, string[]> ViewTimelines = new Dictionary<string, string[]>
+    {
+        ["TopBar"] = new[] { "Tap", "DinoTutorial" },
+        ["TechList"] = new[] { "EraChange", "AgesIntro", "AgesOutro" },
+        ["MissionsMenu"] = new[] { "Reward" },
+        ["UfoBonus"] = new[] { "Bonus" },
+        ["StartTutorial"] = new[] { "TapText" },
+    };
+
+    public static void Register()
+    {
+        HostLoop.RegisterScene(FirstScene, 0, Main);
+        HostLoop.RegisterScene("Gui", -1, GuiScene);
+        foreach (var scene in Resources.Load<GuiScenes>("GuiViewList").Scenes)
+        {
+            var name = Path.GetFileNameWithoutExtension(scene.Path);
+            HostLoop.RegisterScene(name, scene.BuildIndex, () => GuiRoot(name));
+        }
+        foreach (var world in Worlds.List)
+            HostLoop.RegisterScene("World" + world.Name, -1, () => WorldScene(world));
+        foreach (var dino in Dinos.List)
+            HostLoop.RegisterScene(dino.SceneName, -1, () => DinoScene(dino.SceneName));
+        foreach (var building in BuildingTypes.List)
+            HostLoop.RegisterScene(building.SceneName, -1, () => BuildingScene(building.SceneName));
+        foreach (var generic in GenericResources.List)
+            HostLoop.RegisterScene(generic.SceneName, -1, () => Root<GenericStateBehaviour>(generic.SceneName).gameObject);
+    }
+
+    // The singletons the scripts find by Instance or FindObjectOfType.
+    static GameObject Main()
+    {
+        var root = new GameObject(FirstScene);
+        var game = Add<Game>(root, "Game");
+        game.World = None<WorldBehaviour>();
+        // The orbit camera sits at the planet's centre; its Update places the camera around it.
+        game.WorldCamera = Add<WorldCamera>(root, "WorldCamera");
+        game.WorldCamera.Camera = Add<Camera>(game.WorldCamera.gameObject, "Camera");
+        game.WorldCamera.Scroll = new ScrollHelper { Offset = new Vector2(0, CameraPitch) };
+        game.WorldCamera.CustomFollow = None<Camera>();
+        game.MilestoneManager = Add<MilestoneManager>(root, "MilestoneManager");
+        Add<AdManager>(root, "AdManager");
+        Add<AchievementManager>(root, "AchievementManager");
+        Add<Purchaser>(root, "Purchaser");
+        Add<MissionsManager>(root, "MissionsManager").missions = Resources.Load<MissionList>("MissionList");
+        var ufos = Add<Ufos>(root, "Ufos");
+        ufos.Template = Add<Ufo>(ufos.gameObject, "Ufo");
+        Collider<SphereCollider>(ufos.Template.gameObject, Layer.Ovni).radius = 4;
+        return root;
+    }
+
+    // The interface scenes' roots end up under this canvas.
+    static GameObject GuiScene()
+    {
+        var gui = Root<Gui>("Canvas");
+        gui.Canvas = gui.gameObject.AddComponent<Canvas>();
+        gui.CanvasScaler = gui.gameObject.AddComponent<CanvasScaler>();
+        gui.GuiViews = gui.gameObject.AddComponent<GuiViews>();
+        // The views live in the interface scenes; Gui sets these fields once it has loaded them.
+        foreach (var field in typeof(GuiViews).GetFields().Where(f => typeof(Component).IsAssignableFrom(f.FieldType)))
+            field.SetValue(gui.GuiViews, None(field.FieldType));
+        return gui.gameObject;
+    }
+
+    // The root carries the view of the GuiViews field named like the scene, or the class of that name.
+    static GameObject GuiRoot(string name)
+    {
+        var root = new GameObject(name);
+        root.AddComponent<RectTransform>();
+        if (ViewTimelines.TryGetValue(name, out var timelines))
+        {
+            foreach (var timeline in timelines)
+                Timeline(root, "Timeline" + timeline, 1);
+        }
+        var field = typeof(GuiViews).GetField(name);
+        var type = field != null ? field.FieldType : typeof(Game).Assembly.GetType(name);
+        var view = type != null ? root.AddComponent(type) : null;
+        if (view is StartTutorialPanel tutorial)
+            TutorialSteps(tutorial);
+        // The exit prompt that the back key opens: its buttons are wired in the scene.
+        if (name == "ConfirmExit")
+        {
+            UiButton(root, "YesButton").onClick.AddListener(Application.Quit);
+            UiButton(root, "NoButton").onClick.AddListener(((Panel)view).Hide);
+        }
+        return root;
+    }
+
+    // The start tutorial's steps, after the panel's own script of them (StartTutorialPanel.TutorialCoroutine).
+    static void TutorialSteps(StartTutorialPanel panel)
+    {
+        panel.tutorial = Add<StepsTutorial>(panel.gameObject, "Tutorial");
+        Set(panel.tutorial, "m_Steps", new[]
+        {
+            Step(TutorialStep.StepType.CustomAction, () => { Hint(panel, true); panel.TapTheWorldText.SetText("Tap the world!"); panel.BuyFarm.gameObject.SetActive(false); }),
+            Step(TutorialStep.StepType.WaitTaps, null, 1),
+            Step(TutorialStep.StepType.CustomAction, () => panel.TapTheWorldText.SetLocalizedKey("TapTheWorldAgain")),
+            Step(TutorialStep.StepType.WaitTaps, null, 1),
+            Step(TutorialStep.StepType.CustomAction, () => panel.TapTheWorldText.SetLocalizedKey("TapTheWorldAgainAndAgain")),
+            Step(TutorialStep.StepType.WaitForDinoCost),
+            Step(TutorialStep.StepType.CustomAction, () => Hint(panel, false)),
+            Step(TutorialStep.StepType.WaitForTotalDinos, null, 1),
+            Step(TutorialStep.StepType.WaitForPanelVisible),
+            Step(TutorialStep.StepType.CustomAction, () => panel.BuyFarm.gameObject.SetActive(true)),
+            Step(TutorialStep.StepType.WaitForBuilding),
+            Step(TutorialStep.StepType.CustomAction, () => panel.BuyFarm.gameObject.SetActive(false)),
+            new TutorialStep { stepType = TutorialStep.StepType.WaitForPanelVisible, panel = TutorialStep.PanelEnum.BuildingCreate },
+        });
+    }
+
+    static void Hint(StartTutorialPanel panel, bool shown)
+    {
+        panel.TapTheWorld.SetActive(shown);
+        panel.TapTheWorldText.gameObject.SetActive(shown);
+    }
+
+    static TutorialStep Step(TutorialStep.StepType type, UnityEngine.Events.UnityAction action = null, int amount = 0)
+    {
+        var step = new TutorialStep { stepType = type, amount = amount, buildingName = "Workplace1", customAction = new UnityEngine.Events.UnityEvent() };
+        if (action != null)
+            step.customAction.AddListener(action);
+        return step;
+    }
+
+    static GameObject WorldScene(World world)
+    {
+        var behaviour = Root<WorldBehaviour>("World" + world.Name);
+        var root = behaviour.gameObject;
+        Collider<SphereCollider>(root, Layer.World).radius = PlanetRadius;
+        behaviour.Radius = PlanetRadius;
+        behaviour.Grid = Add<SphereGrid>(root, "Grid");
+        behaviour.Grid.Radius = PlanetRadius;
+        int size = behaviour.Grid.Size;
+        behaviour.Grid.Cells = new SphereGrid.Cell[6 * size * size];
+        for (int i = 0; i < behaviour.Grid.Cells.Length; i++)
+        {
+            behaviour.Grid.Cells[i] = new SphereGrid.Cell
+            {
+                Axis = i / (size * size), I = i / size % size, J = i % size,
+                Walkable = true, terrain = SphereGrid.TerrainType.Ground, Distance = PlanetRadius
+            };
+        }
+        // The tap effect is cloned with its parent, so it sits under a parent of its own.
+        behaviour.TapParticles = Add<ParticleSystem>(Child(root, "TapEffect"), "TapParticles");
+        behaviour.FirstDinoPosition = Child(root, "FirstDinoPosition").transform;
+        behaviour.FirstDinoPosition.position = Surface(0, CameraPitch);
+
+        var types = BuildingTypes.List;
+        behaviour.BuildingSites = new BuildingSite[types.Length];
+        for (int i = 0; i < types.Length; i++)
+        {
+            var site = Add<BuildingSite>(root, "Site" + types[i].Name);
+            site.transform.position = Surface(-28 + 56f * (i + 0.5f) / types.Length, CameraPitch + (i % 2 == 0 ? -12 : 12));
+            site.transform.rotation = Quaternion.FromToRotation(Vector3.up, site.transform.position);
+            site.BuildingType = types[i].Name;
+            site.Content = Child(site.gameObject, "Content").transform;
+            site.BuildingBehaviour = None<BuildingBehaviour>();
+            site.BuildButton = Add<BuildingHUDNew>(site.gameObject, "BuildHud");
+            site.BuildButton.Site = site;
+            site.BuildButton.BuildButton = UiButton(site.BuildButton.gameObject, "BuildButton");
+            behaviour.BuildingSites[i] = site;
+        }
+
+        var generics = GenericResources.List;
+        behaviour.genericStateWorldObjects = new GenericStateWorldObject[generics.Length];
+        for (int i = 0; i < generics.Length; i++)
+        {
+            var generic = Add<GenericStateWorldObject>(root, generics[i].Name);
+            generic.transform.position = Surface(-10 + 20 * i, CameraPitch + 25);
+            generic.Name = generics[i].Name;
+            generic.genericBehaviour = None<GenericStateBehaviour>();
+            var panel = Add<Panel>(generic.gameObject, "BuyPanel");
+            Set(generic, "m_BuyPanel", panel);
+            Set(generic, "m_BuyButton", UiButton(panel.gameObject, "BuyButton"));
+            Set(generic, "m_Content", Child(generic.gameObject, "Content"));
+            behaviour.genericStateWorldObjects[i] = generic;
+        }
+
+        // The timelines Game plays, found by name under the world.
+        behaviour.AgeTransition = Timeline(root, "AgeTransition", 3);
+        var impact = Child(root, "AsteroidImpact");
+        impact.SetActive(false);
+        // Longer than the 6 s the prestige waits for before it resets the state.
+        behaviour.AsteroidSequence = Timeline(impact, "AsteroidSequence", 9);
+        Timeline(root, "TimelineTakeOff", 2);
+        Timeline(root, "TimelineArrivalTo" + world.Name, 2);
+        foreach (var other in Worlds.List.Where(w => w != world))
+            Timeline(root, "TimelineTravelTo" + other.Name, 2);
+        // Saved inactive: Game activates the current world once loaded, the others never start.
+        root.SetActive(false);
+        return root;
+    }
+
+    static GameObject DinoScene(string name)
+    {
+        var dino = Root<DinoBehaviour>(name);
+        dino.world = None<WorldBehaviour>();
+        return dino.gameObject;
+    }
+
+    static GameObject BuildingScene(string name)
+    {
+        var building = Root<BuildingBehaviour>(name);
+        building.StatsPivot = Child(building.gameObject, "StatsPivot").transform;
+        building.StatsPivot.localPosition = Vector3.up * 10;
+        var box = Collider<BoxCollider>(Child(building.gameObject, "Collider"), Layer.Building);
+        box.center = Vector3.up * 4;
+        box.size = Vector3.one * 8;
+        return building.gameObject;
+    }
+
+    // A button with the image and label that the world cards switch with it.
+    static Button UiButton(GameObject parent, string name)
+    {
+        var button = Add<Button>(parent, name);
+        button.gameObject.AddComponent<Image>();
+        Add<TextMeshProUGUI>(button.gameObject, "Label");
+        return button;
+    }
+
+    static PlayableDirector Timeline(GameObject parent, string name, double duration)
+    {
+        var director = Add<PlayableDirector>(parent, name);
+        director.duration = duration;
+        return director;
+    }
+
+    // A point on the planet's surface, seen from the camera at that yaw and pitch (the screen shows
+    // about 30 degrees of yaw either side).
+    static Vector3 Surface(float yaw, float pitch)
+    {
+        return Quaternion.AngleAxis(yaw, Vector3.up) * Quaternion.AngleAxis(pitch, Vector3.right) * Vector3.back * PlanetRadius;
+    }
+
+    // A reference the scene file leaves unassigned (its object is in another scene): it equals null,
+    // and the loader does not put a placeholder in its place.
+    static T None<T>() where T : Component
+    {
+        return (T)None(typeof(T));
+    }
+
+    static Component None(System.Type type)
+    {
+        var go = new GameObject(type.Name);
+        var component = go.AddComponent(type);
+        Object.DestroyImmediate(go);
+        return component;
+    }
+
+    static T Collider<T>(GameObject go, int layer) where T : Collider
+    {
+        go.layer = layer;
+        return go.AddComponent<T>();
+    }
+
+    static T Root<T>(string name) where T : Component
+    {
+        return new GameObject(name).AddComponent<T>();
+    }
+
+    static T Add<T>(GameObject parent, string name) where T : Component
+    {
+        return Child(parent, name).AddComponent<T>();
+    }
+
+    static GameObject Child(GameObject parent, string name)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+
+    // Serialized private fields, as a scene file sets them.
+    static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[CreateAssetMenu (fileName = "Studio/Ages")]
+public class Ages : ResourceList<Age, Ages>
+{
+}

@@ -1,0 +1,5 @@
+public enum AudioClipConfigVariationMode
+{
+	Random,
+	Sequence
+}

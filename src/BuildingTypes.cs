@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[CreateAssetMenu (fileName = "Studio/BuildingTypes")]
+public class BuildingTypes : ResourceList<BuildingType, BuildingTypes>
+{
+}

@@ -1,0 +1,4 @@
+public class Gift
+{
+    public int HardCurrencyAmount;
+}

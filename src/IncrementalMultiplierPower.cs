@@ -1,0 +1,6 @@
+public enum IncrementalMultiplierPower
+{
+	None,
+	DinoCount,
+	DinoCountMinOne
+}

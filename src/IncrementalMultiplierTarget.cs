@@ -1,0 +1,7 @@
+public enum IncrementalMultiplierTarget
+{
+	Workplace,
+	AutoTapsPerSecond,
+	Taps,
+	AutoTapsPerSecondMultiplier
+}

@@ -1,0 +1,7 @@
+public enum MilestoneType
+{
+	TapTarget,
+	DinoCapacity,
+	Jobs,
+	Dinos
+}

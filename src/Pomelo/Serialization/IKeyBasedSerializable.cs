@@ -1,0 +1,8 @@
+namespace Pomelo.Serialization
+{
+	public interface IKeyBasedSerializable
+	{
+		void Serialize(KeyBasedSerializer serializer);
+		void Deserialize(KeyBasedDeserializer deserializer);
+	}
+}

@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.AnimationClip (Unity engine, not available here).
+namespace UnityEngine
+{
+    public sealed class AnimationClip : Object
+    {
+    }
+}

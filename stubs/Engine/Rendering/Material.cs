@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.Material (Unity engine, not available here).
+namespace UnityEngine
+{
+    public class Material : Object
+    {
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for GameAnalyticsSDK.GAProgressionStatus (GameAnalytics SDK, not available here).
+namespace GameAnalyticsSDK
+{
+    public enum GAProgressionStatus
+    {
+        Undefined = 0,
+        Start = 1,
+        Complete = 2,
+        Fail = 3
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for UnityEngine.KeyCode (Unity engine, not available here).
+namespace UnityEngine
+{
+    public enum KeyCode
+    {
+        None = 0,
+        Escape = 27
+    }
+}

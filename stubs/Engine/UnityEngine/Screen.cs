@@ -1,0 +1,22 @@
+// Stand-in for UnityEngine.Screen (Unity engine, not available here): a 1080x1920 portrait phone.
+namespace UnityEngine
+{
+    public static class Screen
+    {
+        public static int width
+        {
+            get { return 1080; }
+        }
+
+        public static int height
+        {
+            get { return 1920; }
+        }
+
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
+        public static bool autorotateToPortrait { get; set; } = true;
+        public static bool autorotateToPortraitUpsideDown { get; set; } = true;
+        public static bool autorotateToLandscapeLeft { get; set; } = true;
+        public static bool autorotateToLandscapeRight { get; set; } = true;
+    }
+}

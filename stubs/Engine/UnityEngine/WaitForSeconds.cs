@@ -1,0 +1,13 @@
+// Stand-in for UnityEngine.WaitForSeconds (Unity engine, not available here).
+namespace UnityEngine
+{
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal float seconds;
+
+        public WaitForSeconds(float seconds)
+        {
+            this.seconds = seconds;
+        }
+    }
+}
