@@ -224,17 +224,12 @@ public class TextSource : MonoBehaviour
 	}
 
 	/// <summary>
-	/// An unknown key adds an empty placeholder yet still returns null, so the first Set for a new
-	/// key is dropped and only later calls take effect.
+	/// An unknown key adds an empty placeholder and returns it.
 	/// </summary>
 	public Placeholder FindPlaceholder(string key)
 	{
-		// A null list is created empty and returns null without adding the key.
 		if(Placeholders == null)
-		{
 			Placeholders = new List<Placeholder>();
-			return null;
-		}
 		for(int i = 0; i < Placeholders.Count; i++)
 		{
 			if(key == Placeholders[i].Key)
@@ -243,6 +238,6 @@ public class TextSource : MonoBehaviour
 		Placeholder p = new Placeholder();
 		p.Key = key;
 		Placeholders.Add(p);
-		return null;
+		return p;
 	}
 }

@@ -17,6 +17,8 @@ public class GameSession
     public GameSession(string dataDir = null)
     {
         DataDir = dataDir ?? Directory.CreateTempSubdirectory("dino-game-").FullName;
+        // Purchases are unpaid unless the test's own call says otherwise, after the session starts.
+        UnityEngine.Purchasing.StoreStandIn.Pays = false;
         Start();
     }
 
