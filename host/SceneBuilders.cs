@@ -58,6 +58,9 @@ public static class SceneBuilders
         game.WorldCamera.Camera = Add<Camera>(game.WorldCamera.gameObject, "Camera");
         game.WorldCamera.Scroll = new ScrollHelper { Offset = new Vector2(0, CameraPitch) };
         game.WorldCamera.CustomFollow = None<Camera>();
+        // The camera moves between worlds during an animated world change.
+        game.WorldCamera.TimelineEarthToMoon = Timeline(game.WorldCamera.gameObject, "TimelineEarthToMoon", 2);
+        game.WorldCamera.TimelineMoonToEarth = Timeline(game.WorldCamera.gameObject, "TimelineMoonToEarth", 2);
         game.MilestoneManager = Add<MilestoneManager>(root, "MilestoneManager");
         Add<AdManager>(root, "AdManager");
         Add<AchievementManager>(root, "AchievementManager");
@@ -66,6 +69,9 @@ public static class SceneBuilders
         var ufos = Add<Ufos>(root, "Ufos");
         ufos.Template = Add<Ufo>(ufos.gameObject, "Ufo");
         Collider<SphereCollider>(ufos.Template.gameObject, Layer.Ovni).radius = 4;
+        // The saucers fly above the planet.
+        ufos.Template.Height = PlanetRadius * 1.25f;
+        Add<AppsFlyerIntegration>(root, "AppsFlyerIntegration");
         return root;
     }
 
@@ -97,6 +103,53 @@ public static class SceneBuilders
         var view = type != null ? root.AddComponent(type) : null;
         if (view is StartTutorialPanel tutorial)
             TutorialSteps(tutorial);
+        // The missions button's sprite tells whether a reward waits (the dino button is made too, or
+        // the loader would take this one for it).
+        if (view is TopBarPanel topBar)
+        {
+            topBar.DinoButton = Add<MainMenuButton>(root, "DinoButton");
+            topBar.MissionsButton = Add<MainMenuButton>(root, "MissionsButton");
+            topBar.MissionsButton.gameObject.AddComponent<MissionsButton>();
+            // The asteroid button is inside the asteroid that the top bar shows and hides.
+            topBar.Asteroid = Child(root, "Asteroid");
+            topBar.AsteroidButton = Add<Button>(topBar.Asteroid, "AsteroidButton");
+            // This build shows the dino camera button.
+            topBar.UseCameraButton = true;
+            // The ad timewarp button comes in and goes out with its timelines.
+            topBar.AdTimewarpButton = UiButton(root, "AdTimewarpButton");
+            topBar.TimelineAdTimewarpIn = Activation(Timeline(root, "TimelineAdTimewarpIn", 1), topBar.AdTimewarpButton.gameObject, true);
+            topBar.TimelineAdTimewarpOut = Activation(Timeline(root, "TimelineAdTimewarpOut", 1), topBar.AdTimewarpButton.gameObject, false);
+        }
+        // The daily gift's button is in the gift section.
+        if (view is ShopPanel shop)
+        {
+            shop.GiftSection = Child(root, "GiftSection");
+            shop.OpenGiftButton = UiButton(shop.GiftSection, "OpenGiftButton");
+        }
+        // An age card's techs sit in the list it opens; their buttons play a click sound sequence.
+        if (view is TechListPanel techs)
+        {
+            var age = Child(root, "AgeTemplate");
+            age.AddComponent<RectTransform>();
+            Timeline(age, "TimelineIntro", 0.5);
+            Timeline(age, "TimelineOutro", 0.5);
+            techs.AgeTemplate = age.AddComponent<TechAgeItem>();
+            techs.AgeTemplate.List = Child(age, "List");
+            techs.AgeTemplate.ItemTemplate = Add<TechListItem>(techs.AgeTemplate.List, "ItemTemplate");
+        }
+        // The building cards: the improve and trade buttons repeat while they are held.
+        if (view is BuildingHUDPanel stats)
+        {
+            var card = Child(root, "StatsTemplate");
+            card.AddComponent<RectTransform>();
+            stats.StatsTemplate = card.AddComponent<BuildingHUDStats>();
+            stats.StatsTemplate.ImproveButton = Add<RepeatButton>(card, "ImproveButton");
+            stats.StatsTemplate.ImproveButton.gameObject.AddComponent<Image>();
+            var trade = Child(root, "ExchangeTemplate");
+            trade.AddComponent<RectTransform>();
+            stats.ExchangeTemplate = trade.AddComponent<BuildingHUDExchange>();
+            stats.ExchangeTemplate.Button = Add<RepeatButton>(trade, "Button");
+        }
         // The exit prompt that the back key opens: its buttons are wired in the scene.
         if (name == "ConfirmExit")
         {
@@ -215,6 +268,8 @@ public static class SceneBuilders
     {
         var dino = Root<DinoBehaviour>(name);
         dino.world = None<WorldBehaviour>();
+        // One outfit for each age, a model with its own animator.
+        dino.Clothes = Ages.List.Select(age => new DinoWear { Age = age.Name, World = "", Options = new[] { Add<Animator>(dino.gameObject, age.Name + "Outfit").gameObject } }).ToArray();
         return dino.gameObject;
     }
 
@@ -242,6 +297,16 @@ public static class SceneBuilders
     {
         var director = Add<PlayableDirector>(parent, name);
         director.duration = duration;
+        return director;
+    }
+
+    // A timeline whose activation track shows the target while it plays and leaves it shown or hidden.
+    static PlayableDirector Activation(PlayableDirector director, GameObject target, bool activeAfter)
+    {
+        var track = director.gameObject.AddComponent<ActivationTrack>();
+        track.Director = director;
+        track.Target = target;
+        track.ActiveAfter = activeAfter;
         return director;
     }
 

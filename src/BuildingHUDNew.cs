@@ -54,7 +54,7 @@ public class BuildingHUDNew : MonoBehaviour
         BuildButtonImage.raycastTarget = BuildButton.interactable;
         if (HitBox == null)
         {
-            HitBox = BuildButton.GetComponentInChildren<TextMeshProUGUI>();
+            HitBox = BuildButton.GetComponentInChildren<TextMeshProUGUI>(true);
         }
         HitBox.raycastTarget = BuildButton.interactable;
     }
