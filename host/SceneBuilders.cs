@@ -28,6 +28,13 @@ public static class SceneBuilders
         ["StartTutorial"] = new[] { "TapText" },
     };
 
+    // The generic resource each world's scene holds.
+    static readonly Dictionary<string, string> WorldGenerics = new Dictionary<string, string>
+    {
+        ["Earth"] = "MoonRocket",
+        ["Moon"] = "MarsPortal",
+    };
+
     public static void Register()
     {
         HostLoop.RegisterScene(FirstScene, 0, Main);
@@ -64,6 +71,7 @@ public static class SceneBuilders
         game.MilestoneManager = Add<MilestoneManager>(root, "MilestoneManager");
         Add<AdManager>(root, "AdManager");
         Add<AchievementManager>(root, "AchievementManager");
+        Add<Pomelo.Notifications.NotificationsManager>(root, "NotificationsManager");
         Add<Purchaser>(root, "Purchaser");
         Add<MissionsManager>(root, "MissionsManager").missions = Resources.Load<MissionList>("MissionList");
         var ufos = Add<Ufos>(root, "Ufos");
@@ -163,6 +171,10 @@ public static class SceneBuilders
     static void TutorialSteps(StartTutorialPanel panel)
     {
         panel.tutorial = Add<StepsTutorial>(panel.gameObject, "Tutorial");
+        // The hint that points at the farm's site is the tutorial's own card.
+        var farm = Child(panel.gameObject, "BuyFarm");
+        farm.AddComponent<RectTransform>();
+        panel.BuyFarm = farm.AddComponent<BuildingHUDBase>();
         Set(panel.tutorial, "m_Steps", new[]
         {
             Step(TutorialStep.StepType.CustomAction, () => { Hint(panel, true); panel.TapTheWorldText.SetText("Tap the world!"); panel.BuyFarm.gameObject.SetActive(false); }),
@@ -234,7 +246,8 @@ public static class SceneBuilders
             behaviour.BuildingSites[i] = site;
         }
 
-        var generics = GenericResources.List;
+        // A world holds the way on to the next one: the rocket stands on Earth, the portal on the Moon.
+        var generics = GenericResources.List.Where(g => WorldGenerics.GetValueOrDefault(world.Name) == g.Name).ToArray();
         behaviour.genericStateWorldObjects = new GenericStateWorldObject[generics.Length];
         for (int i = 0; i < generics.Length; i++)
         {

@@ -18,6 +18,8 @@ public class DinoUnlockPanel : Panel
     public void Push(DinoBehaviour dino)
     {
         DinoName.text = dino.Dino.DisplayName;
+        // Game.BuyDino only spawns the new dino; it walks from its announcement on.
+        dino.StartMoving();
         if (dino.UnlockAudio != null)
         {
             dino.UnlockAudio.Play();

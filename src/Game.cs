@@ -323,7 +323,12 @@ public class Game : SingletonMonoBehaviour<Game>
             this.Incremental.OnChange();
         }
 
-        StartCoroutine(this.ShowOfflineOffer(progress));
+        yield return StartCoroutine(this.ShowOfflineOffer(progress));
+
+        if (Gui.Views.RateUs.ShouldShow)
+        {
+            Gui.Views.RateUs.Show();
+        }
     }
 
     public Sprite GetCurrencySprite(IncrementalCurrency currency)

@@ -49,8 +49,8 @@ public class GenericStateWorldObject : MonoBehaviour
         get
         {
             // Looked up lazily and cached, so it is resolved only after Game is ready and Name is
-            // set.
-            if (m_GenericState == null)
+            // set. A prestige clears the states, so a state no longer in the list is looked up again.
+            if (m_GenericState == null || !Game.Instance.Incremental.GenericStates.Contains(m_GenericState))
             {
                 m_GenericState = Game.Instance.Incremental.GetGenericState(this.Name);
             }

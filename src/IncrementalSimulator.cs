@@ -394,9 +394,7 @@ public class IncrementalSimulator
         }
         if (type == IncrementalUpgradeType.Building)
         {
-            // This assumes a building of that type is present; if GetBuildingOfType returns null,
-            // reading ImprovementLevel throws.
-            return incremental.GetBuildingOfType(ResourceList<BuildingType, BuildingTypes>.ByName(name)).ImprovementLevel > 0;
+            return incremental.GetBuildingOfType(ResourceList<BuildingType, BuildingTypes>.ByName(name))?.ImprovementLevel > 0;
         }
         if (type == IncrementalUpgradeType.Generic)
         {

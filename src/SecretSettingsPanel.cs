@@ -66,6 +66,7 @@ public class SecretSettingsPanel : Panel
                 {
                     Multiplier = 8,
                     Duration = System.TimeSpan.FromDays(30),
+                    resetValues = new double[0],
                 });
                 SaveManager.Current.PlayTime = playTime;
                 SaveManager.Save(immediate: true);

@@ -2,22 +2,16 @@ using System;
 using System.Linq;
 using Achievements;
 using Xunit;
+using static GameSession;
 
 public class BuildingJobsTests
 {
     const string Build1 = "WorldEarth/SiteWorkplace1/BuildHud/BuildButton";
     const string Card = "Canvas/BuildingStats/StatsTemplate(Clone)";
 
-    static IncrementalState Incremental => Game.Instance.Incremental;
-
     static void Give(IncrementalCurrency currency, BigNum amount)
     {
         Incremental.IncrementAmount(new IncrementalAmount(currency, amount));
-    }
-
-    static BigNum Amount(IncrementalCurrency currency)
-    {
-        return Incremental.GetAmount(currency).Amount;
     }
 
     // The berry bush bought with taps, as the player does once the button is affordable.

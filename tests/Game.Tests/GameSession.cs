@@ -19,6 +19,7 @@ public class GameSession
         DataDir = dataDir ?? Directory.CreateTempSubdirectory("dino-game-").FullName;
         // Purchases are unpaid unless the test's own call says otherwise, after the session starts.
         UnityEngine.Purchasing.StoreStandIn.Pays = false;
+        UnityEngine.Social.SignedIn = false;
         Start();
     }
 
@@ -29,6 +30,13 @@ public class GameSession
     {
         Host.Shutdown();
         Start();
+    }
+
+    public static IncrementalState Incremental => Game.Instance.Incremental;
+
+    public static BigNum Amount(IncrementalCurrency currency)
+    {
+        return Game.Instance.Incremental.GetAmount(currency).Amount;
     }
 
     public string Run(string command)

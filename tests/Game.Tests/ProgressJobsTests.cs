@@ -1,4 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using Achievements;
+using I2.Loc;
+using Prime31;
 using UnityEngine;
 using Xunit;
 
@@ -11,6 +16,45 @@ public class ProgressJobsTests
         Game.Instance.Incremental.IncrementAmount(new IncrementalAmount(IncrementalCurrency.Taps, taps));
     }
 
+    static List<string> Log(Action run)
+    {
+        var log = new List<string>();
+        Application.LogCallback record = (text, stack, type) => log.Add(text);
+        Application.logMessageReceived += record;
+        try { run(); }
+        finally { Application.logMessageReceived -= record; }
+        return log;
+    }
+
+    static void BuildBerryBush(GameSession session)
+    {
+        Give(1000);
+        session.Run("tap WorldEarth");
+        session.Run("click WorldEarth/SiteWorkplace1/BuildHud/BuildButton");
+        session.Run("click Canvas/BuildingCreate/CloseButton");
+    }
+
+    // Dinos bought through the dino button on the building cards.
+    static void BuyDinos(GameSession session, int count)
+    {
+        Give(1000000);
+        session.Run("tap WorldEarth");
+        for (int i = 0; i < count; i++)
+        {
+            session.Run("click Canvas/BuildingStats/DinoUnlockButton/Button");
+            session.Run("click Canvas/DinoList/BuyButton");
+            session.Run("click Canvas/DinoUnlock/OkButton");
+        }
+    }
+
+    // The prompt's time has passed when the game starts again.
+    static void Due(GameSession session)
+    {
+        SaveManager.Current.NextRateUsTime = DateTime.Now.AddMinutes(-1);
+        Game.Instance.SaveIncremental();
+        session.Restart();
+    }
+
     [Fact]
     public void MissionsCountCompleteAndGiveTheirRewardsUpToTheLast()
     {
@@ -21,10 +65,7 @@ public class ProgressJobsTests
         Assert.Equal("Upgrade Berry Bush 5 times", menu.missionContent.ActualText);
         Assert.Equal("10 diamonds", menu.rewardContent.ActualText);
 
-        Give(1000);
-        session.Run("tap WorldEarth");
-        session.Run("click WorldEarth/SiteWorkplace1/BuildHud/BuildButton");
-        session.Run("click Canvas/BuildingCreate/CloseButton");
+        BuildBerryBush(session);
         for (int i = 0; i < 3; i++)
             session.Run(Improve);
         Assert.Equal(4, missions.GetBuildingLevels("Workplace1"));
@@ -44,5 +85,148 @@ public class ProgressJobsTests
         Assert.False(menu.Visible);
         Assert.Equal(1, SaveManager.Current.MissionData.currentMission);
         Assert.Equal("Get 1 new dinosaurs", menu.missionContent.ActualText);
+
+        // A time reward opens the timewarp with its half hour of production.
+        BuyDinos(session, 1);
+        Assert.True(missions.PendingReward);
+        Gui.Views.TopBar.MissionsButton.Click();
+        var berries = Game.Instance.Incremental.GetAmount(IncrementalCurrency.Berries).Amount;
+        session.Run("click Canvas/MissionsMenu/claimRewardButton");
+        Assert.True(Gui.Views.Timewarp.Visible);
+        Assert.Equal("30 minutes", Gui.Views.Timewarp.Time.Placeholders.First(p => p.Key == "Time").Text);
+        Assert.True(Game.Instance.Incremental.GetAmount(IncrementalCurrency.Berries).Amount > berries);
+        session.Run("click Canvas/Timewarp/OkButton");
+
+        // The last mission (an offline offer taken) is claimed, then the missions end quietly.
+        SaveManager.Current.MissionData.currentMission = missions.missions.list.Length - 1;
+        session.Run("pause");
+        SaveManager.Current.LastIncrementalUpdate -= TimeSpan.FromMinutes(10);
+        session.Run("resume");
+        session.Run("click Canvas/OfflineOffer/YesButton");
+        session.Run("wait 1");
+        Assert.True(missions.PendingReward);
+        Gui.Views.TopBar.MissionsButton.Click();
+        session.Run("click Canvas/MissionsMenu/claimRewardButton");
+        Assert.Equal(20, SaveManager.Current.HardCurrency);
+        Assert.False(missions.HasMissions());
+        Assert.False(button.gameObject.activeSelf);
+        session.Run("wait 6");
+        session.Restart();
+        Assert.False(MissionsManager.Inst.HasMissions());
+        Assert.True(Game.Instance.Ready);
+    }
+
+    [Fact]
+    public void TheCurrentMilestoneTracksItsValueAndAdvancesWhenComplete()
+    {
+        var session = new GameSession();
+        var milestones = Game.Instance.MilestoneManager;
+        var first = milestones.CurrentMilestone;
+        Assert.Equal(MilestoneType.TapTarget, first.Type);
+
+        // Progress of another type is dropped; an incomplete milestone is not claimed.
+        milestones.ReportProgress(MilestoneType.Dinos, 100);
+        milestones.ReportProgress(MilestoneType.TapTarget, 30);
+        Assert.Equal(0.6f, first.Progress, 3);
+        milestones.ClaimMilestone();
+        Assert.Same(first, milestones.CurrentMilestone);
+
+        milestones.ReportProgress(MilestoneType.TapTarget, 20);
+        Assert.True(first.Complete);
+        milestones.ClaimMilestone();
+        Assert.Equal(MilestoneType.DinoCapacity, milestones.CurrentMilestone.Type);
+        Assert.Equal(0d, SaveManager.Current.CurrentMilestoneCount);
+        session.Restart();
+        Assert.Equal(2, SaveManager.Current.MilestoneLevel);
+
+        // After the last one there is no current milestone and nothing moves.
+        var last = SaveManager.Current.MilestoneLevel = Game.Instance.MilestoneManager.Milestones.Count + 1;
+        Assert.Null(Game.Instance.MilestoneManager.CurrentMilestone);
+        Game.Instance.MilestoneManager.ReportProgress(MilestoneType.Dinos, 100);
+        Game.Instance.MilestoneManager.ClaimMilestone();
+        Assert.Equal(last, SaveManager.Current.MilestoneLevel);
+    }
+
+    [Fact]
+    public void AnAchievementIsReportedOnceWhenSignedInAndKeptInTheSave()
+    {
+        var session = new GameSession();
+        Social.SignedIn = true;
+        var reports = Log(() =>
+        {
+            BuildBerryBush(session);
+            // The same event again reports nothing.
+            AchievementManager.Instance.NotifyBuild(BuildingTypes.ByName("Workplace1"));
+        }).Where(l => l.StartsWith("Social: ReportProgress")).ToList();
+
+        Assert.Equal("Social: ReportProgress ACHIEVEMENT_ID_BUILD_WORKPLACE_1 100", Assert.Single(reports));
+        Assert.True(SaveManager.Current.HasAchieved(AchievementType.BuildWorkplace1));
+        Assert.Equal(1, AchievementManager.Instance.AchievedCount);
+        Assert.Equal(18, AchievementManager.Instance.Total);
+
+        session.Run("wait 6");
+        Social.SignedIn = false;
+        reports = Log(session.Restart).Where(l => l.StartsWith("Social: ReportProgress")).ToList();
+        Assert.Empty(reports);
+        Assert.Equal(1, AchievementManager.Instance.AchievedCount);
+    }
+
+    [Fact]
+    public void PauseSchedulesTheForecastNotificationsAndResumeCancelsThem()
+    {
+        var session = new GameSession();
+        BuildBerryBush(session);
+        session.Run("click Canvas/MainMenu/AdBoost/Button");
+        session.Run("click Canvas/AdBoost/AdButton");
+        var amounts = Game.Instance.Incremental.Amounts.Select(a => a.Amount).ToArray();
+
+        var log = Log(() => session.Run("pause"));
+
+        var scheduled = EtceteraAndroid.scheduledNotifications.OrderBy(n => n.Key).Select(n => n.Value).ToList();
+        Assert.Equal(new[] { ScriptLocalization.NotificationAdBoostEnd, BuildingTypes.ByName("Workplace2").Notification, ScriptLocalization.NotificationDinosaur },
+            scheduled.Select(n => n.subtitle));
+        var slots = new[] { GameVars.AdBoostTimeSpan, TimeSpan.FromDays(1), TimeSpan.FromDays(7) };
+        for (int i = 0; i < slots.Length; i++)
+        {
+            Assert.InRange(scheduled[i].secondsFromNow, slots[i].TotalSeconds - 2, slots[i].TotalSeconds);
+            Assert.Contains(log, l => l.EndsWith("] " + scheduled[i].subtitle));
+        }
+        // The forecast ran on a copy: the game's own balances did not move.
+        Assert.Equal(amounts, Game.Instance.Incremental.Amounts.Select(a => a.Amount).ToArray());
+
+        session.Run("resume");
+        Assert.Empty(EtceteraAndroid.scheduledNotifications);
+    }
+
+    [Fact]
+    public void RateUsShowsWhenDueAfterLoadAndLaterNeverAndYesAnswerIt()
+    {
+        var session = new GameSession();
+        BuyDinos(session, 3);
+        Assert.Equal(3, Game.Instance.Incremental.DinosTotal);
+        Due(session);
+        Assert.True(Gui.Views.RateUs.Visible);
+
+        session.Run("click Canvas/RateUs/LaterButton");
+        Assert.False(Gui.Views.RateUs.Visible);
+        Assert.InRange(SaveManager.Current.NextRateUsTime - DateTime.Now, GameVars.TimeBetweenRateUs - TimeSpan.FromMinutes(1), GameVars.TimeBetweenRateUs);
+        SaveManager.Save();
+        session.Restart();
+        Assert.False(Gui.Views.RateUs.Visible);
+
+        Due(session);
+        session.Run("click Canvas/RateUs/NeverButton");
+        Assert.True(SaveManager.Current.RateUsDisabled);
+        Due(session);
+        Assert.False(Gui.Views.RateUs.Visible);
+
+        // A save that was never answered: "yes" opens the store page and disables the prompt.
+        SaveManager.Current.RateUsDisabled = false;
+        Due(session);
+        var log = Log(() => session.Run("click Canvas/RateUs/YesButton"));
+        Assert.Contains("OpenURL market://details?id=com.example.game", log);
+        Assert.True(SaveManager.Current.RateUsDisabled);
+        Due(session);
+        Assert.False(Gui.Views.RateUs.Visible);
     }
 }

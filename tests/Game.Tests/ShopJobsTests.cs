@@ -4,17 +4,13 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
+using static GameSession;
 
 public class ShopJobsTests
 {
     static string Shown(TextSource text, string key)
     {
         return text.Placeholders.First(p => p.Key == key).Text;
-    }
-
-    static BigNum Amount(IncrementalCurrency currency)
-    {
-        return Game.Instance.Incremental.GetAmount(currency).Amount;
     }
 
     // The start tutorial played as a player does: taps, the first dino, the first farm.

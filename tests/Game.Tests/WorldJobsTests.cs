@@ -1,46 +1,176 @@
+using System.Collections.Generic;
 using System.Linq;
+using Achievements;
 using Xunit;
-using Xunit.Abstractions;
 
 public class WorldJobsTests
 {
-    readonly ITestOutputHelper output;
-    public WorldJobsTests(ITestOutputHelper output) { this.output = output; }
+    static IncrementalState Incremental => Game.Instance.Incremental;
 
-    [Fact]
-    public void Explore()
+    static List<WorldBehaviour> Worlds()
+    {
+        return (List<WorldBehaviour>)typeof(Game).GetField("worlds", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Game.Instance);
+    }
+
+    static WorldBehaviour WorldNamed(string name)
+    {
+        return Worlds().Single(w => w.World.Name == name);
+    }
+
+    static void Unlock(IncrementalUpgradeType type, params string[] names)
+    {
+        foreach (var name in names)
+            Incremental.Unlock(new IncrementalUpgrade { Type = type, Name = name });
+    }
+
+    // A game in the Modern age (Rockets is the next tech) with the four dinos, loaded from its save.
+    static GameSession ModernAge(params string[] extraTechs)
     {
         var session = new GameSession();
-        var inc = Game.Instance.Incremental;
         SaveManager.Current.StartTutorialComplete = true;
-        foreach (var t in new[] { "Fire", "Cloth", "Wheel", "Bartering", "Money", "SteamEngine" })
-            inc.Unlock(new IncrementalUpgrade { Type = IncrementalUpgradeType.Tech, Name = t });
-        foreach (var d in Dinos.List)
-            inc.Unlock(new IncrementalUpgrade { Type = IncrementalUpgradeType.Dino, Name = d.Name });
+        Unlock(IncrementalUpgradeType.Tech, "Fire", "Cloth", "Wheel", "Bartering", "Money", "SteamEngine");
+        Unlock(IncrementalUpgradeType.Tech, extraTechs);
+        Unlock(IncrementalUpgradeType.Dino, Dinos.List.Select(d => d.Name).ToArray());
         Game.Instance.SaveIncremental();
         session.Restart();
-        inc = Game.Instance.Incremental;
-        inc.IncrementAmount(new IncrementalAmount(IncrementalCurrency.Dollars, (BigNum)1e9));
-        output.WriteLine(session.Run("wait 1"));
-        output.WriteLine(">>toggle " + session.Run("click Canvas/TechList/AgeTemplate(Clone)[4]/Toggle"));
-        output.WriteLine(">>wait " + session.Run("wait 1"));
-        output.WriteLine(">>rockets " + session.Run("click Canvas/TechList/AgeTemplate(Clone)[4]/List/ItemTemplate(Clone)/Button"));
-        for (int i = 0; i < 3; i++) output.WriteLine(">>wait " + session.Run("wait 1"));
-        output.WriteLine(">>skip " + session.Run("click Canvas/Skip/Button"));
-        output.WriteLine(">>skip " + session.Run("click Canvas/Skip/Button"));
-        for (int i = 0; i < 3; i++) output.WriteLine(">>wait " + session.Run("wait 1"));
-        output.WriteLine(SaveManager.Current.CurrentWorld + " " + string.Join(",", inc.DinoStates.Select(d => d.World)) + " ach " + SaveManager.Current.HasAchieved(Achievements.AchievementType.ReachTheMoon));
-        output.WriteLine(">>buyrocket " + session.Run("click WorldMoon/MoonRocket/BuyPanel/BuyButton"));
-        for (int i = 0; i < 3; i++) output.WriteLine(">>wait " + session.Run("wait 1"));
-        output.WriteLine(">>close " + session.Run("click Canvas/BuildingCreate/CloseButton"));
-        output.WriteLine(">>wait " + session.Run("wait 1"));
-        output.WriteLine(">>build9 " + session.Run("click WorldMoon/SiteWorkplace9/BuildHud/BuildButton"));
-        output.WriteLine(">>close " + session.Run("click Canvas/BuildingCreate/CloseButton"));
-        output.WriteLine(">>wait " + session.Run("wait 1"));
-        output.WriteLine(">>buyportal " + session.Run("click WorldMoon/MarsPortal/BuyPanel/BuyButton"));
-        output.WriteLine(">>wait " + session.Run("wait 1"));
-        output.WriteLine(">>close " + session.Run("click Canvas/BuildingCreate/CloseButton"));
-        for (int i = 0; i < 7; i++) output.WriteLine(">>wait " + session.Run("wait 1") + SaveManager.Current.CurrentWorld + Gui.Views.Skip.Visible);
-        output.WriteLine(SaveManager.Current.CurrentWorld + " " + string.Join(",", inc.DinoStates.Select(d => d.World)) + " " + inc.MarsAvailable + Game.Instance.WorldCamera.Distance);
+        Incremental.IncrementAmount(new IncrementalAmount(IncrementalCurrency.Dollars, (BigNum)1e12));
+        return session;
+    }
+
+    [Fact]
+    public void RocketsFlyThreeDinosToTheMoonAndTheMoonsPortalLeadsToMars()
+    {
+        var session = ModernAge();
+        Assert.DoesNotContain("WorldEarth/MoonRocket/BuyPanel/BuyButton", session.Run("screen"));
+
+        session.Run("click Canvas/TechList/AgeTemplate(Clone)[4]/Toggle");
+        var changes = session.Run("click Canvas/TechList/AgeTemplate(Clone)[4]/List/ItemTemplate(Clone)/Button");
+        // The rocket is offered on Earth once its tech is unlocked; the trip starts at once.
+        Assert.Contains("+ WorldEarth/MoonRocket/BuyPanel/BuyButton [button]", changes);
+        Assert.True(SaveManager.Current.HasAchieved(AchievementType.ReachTheMoon));
+        Assert.True(Gui.Views.Skip.Visible);
+        session.Run("wait 1");
+        Assert.Equal("Earth", SaveManager.Current.CurrentWorld);
+
+        // Two taps on Skip end the trip.
+        session.Run("click Canvas/Skip/Button");
+        changes = session.Run("click Canvas/Skip/Button");
+        Assert.Contains("- Canvas/Skip/Button [button]", changes);
+        Assert.Equal("Moon", SaveManager.Current.CurrentWorld);
+        Assert.Equal("Moon", Game.Instance.World.World.Name);
+        Assert.Equal(new[] { "Moon", "Moon", "Moon", "Earth" }, Incremental.DinoStates.Select(d => d.World));
+        Assert.Equal(3, WorldNamed("Moon").Dinos.Count);
+
+        // The power plant on the Moon brings the portal, bought through the create view.
+        session.Run("wait 1");
+        Assert.Contains("+ WorldMoon/MarsPortal/BuyPanel/BuyButton [button]", session.Run("click WorldMoon/SiteWorkplace9/BuildHud/BuildButton"));
+        session.Run("click Canvas/BuildingCreate/CloseButton");
+        changes = session.Run("click WorldMoon/MarsPortal/BuyPanel/BuyButton");
+        Assert.Contains("+ Canvas/BuildingCreate/Name \"Mars Portal\"", changes);
+        Assert.True(Incremental.MarsAvailable);
+        session.Run("wait 3");
+        session.Run("click Canvas/BuildingCreate/CloseButton");
+        Assert.True(Gui.Views.Skip.Visible);
+
+        // Take-off, travel and arrival play out without a skip.
+        session.Run("wait 3");
+        Assert.Equal("Moon", SaveManager.Current.CurrentWorld);
+        session.Run("wait 4");
+        Assert.False(Gui.Views.Skip.Visible);
+        Assert.Equal("Mars", Game.Instance.World.World.Name);
+        Assert.Equal(new[] { "Mars", "Mars", "Mars", "Earth" }, Incremental.DinoStates.Select(d => d.World));
+        Assert.Equal(3, WorldNamed("Mars").Dinos.Count);
+    }
+
+    [Fact]
+    public void TopBarButtonsSwitchTheActiveWorldWhichIsSaved()
+    {
+        var session = ModernAge("Rockets");
+        Unlock(IncrementalUpgradeType.Generic, "MarsPortal");
+        session.Run("wait 1");
+        var screen = session.Run("screen");
+        Assert.Contains("Canvas/TopBar/MoonButton [button]", screen);
+        Assert.Contains("Canvas/TopBar/MarsButton [button]", screen);
+        Assert.DoesNotContain("Canvas/TopBar/EarthButton", screen);
+
+        session.Run("click Canvas/TopBar/MoonButton");
+        // The camera travels first; the worlds swap halfway through.
+        Assert.Equal(PanelMask.Hud, Gui.Views.GlobalHideMask);
+        Assert.Equal("Earth", Game.Instance.World.World.Name);
+        var changes = session.Run("wait 2");
+        Assert.Contains("+ WorldMoon/SiteWorkplace1/BuildHud/BuildButton [button]", changes);
+        Assert.Contains("- WorldEarth/SiteWorkplace1/BuildHud/BuildButton [button]", changes);
+        Assert.Contains("+ Canvas/TopBar/EarthButton [button]", changes);
+        Assert.Contains("- Canvas/TopBar/MoonButton [button]", changes);
+        Assert.Equal(PanelMask.None, Gui.Views.GlobalHideMask);
+
+        session.Run("wait 6");
+        session.Restart();
+        Assert.Equal("Moon", SaveManager.Current.CurrentWorld);
+        Assert.Equal("Moon", Game.Instance.World.World.Name);
+
+        session.Run("click Canvas/TopBar/MarsButton");
+        session.Run("wait 3");
+        Assert.Equal("Mars", Game.Instance.World.World.Name);
+        Assert.False(WorldNamed("Moon").gameObject.activeSelf);
+
+        // A switch to the world already shown does nothing.
+        Game.Instance.ChangeWorld("Mars", true);
+        Assert.Equal(PanelMask.None, Gui.Views.GlobalHideMask);
+        Assert.Equal(UnityEngine.Playables.PlayState.Paused, Game.Instance.WorldCamera.TimelineEarthToMoon.state);
+        Assert.Equal("Mars", Game.Instance.World.World.Name);
+    }
+
+    [Fact]
+    public void TheAsteroidResetsEveryWorldForPrestigePointsOnceTheyDoubleTheIncome()
+    {
+        var session = new GameSession();
+        session.Run("tap WorldEarth");
+        Assert.False(Gui.Views.TopBar.Asteroid.activeSelf);
+
+        // A rich game on the Moon, whose income would double.
+        Unlock(IncrementalUpgradeType.Tech, "Rockets");
+        Unlock(IncrementalUpgradeType.Dino, Dinos.List.Select(d => d.Name).ToArray());
+        Unlock(IncrementalUpgradeType.Building, "Workplace8", "Workplace9");
+        Unlock(IncrementalUpgradeType.Generic, "MarsPortal");
+        SaveManager.Current.StartTutorialComplete = true;
+        SaveManager.Current.CurrentWorld = "Moon";
+        Game.Instance.SaveIncremental();
+        session.Restart();
+        Assert.Contains("Canvas/TopBar/Asteroid/AsteroidButton [button]", session.Run("screen"));
+        var points = Incremental.PrestigePointsGenerated;
+        Assert.True(points.Value >= 2);
+
+        var prompt = session.Run("click Canvas/TopBar/Asteroid/AsteroidButton");
+        Assert.Contains("+ Canvas/AsteroidPrompt/PromptText {Percent=" + System.Math.Round(points.Value, 2) + "}", prompt);
+        session.Run("click Canvas/AsteroidPrompt/YesButton");
+        Assert.True(SaveManager.Current.HasAchieved(AchievementType.Prestige));
+        Assert.Equal("Earth", Game.Instance.World.World.Name);
+        Assert.Equal(PanelMask.Full, Gui.Views.GlobalHideMask);
+
+        // The reset comes six seconds into the impact.
+        session.Run("wait 5");
+        Assert.NotEmpty(Incremental.Buildings);
+        Assert.False(Gui.Views.TopBar.Asteroid.activeSelf);
+        session.Run("wait 2");
+        Assert.Empty(Incremental.Buildings);
+        Assert.Empty(Incremental.DinoStates);
+        Assert.False(Incremental.MoonAvailable);
+        Assert.Equal(points, Incremental.PrestigePoints);
+        Assert.Equal(points, Incremental.PrestigeMultiplier);
+        Assert.All(Worlds(), w => Assert.Empty(w.Dinos));
+        Assert.All(Worlds(), w => Assert.All(w.BuildingSites, site => Assert.False(site.BuildingBehaviour)));
+
+        session.Run("wait 3");
+        Assert.Equal(PanelMask.None, Gui.Views.GlobalHideMask);
+        Assert.False(Game.Instance.World.AsteroidSequence.transform.parent.gameObject.activeSelf);
+        Assert.False(Gui.Views.TopBar.Asteroid.activeSelf);
+
+        // The portal bought before the reset is offered again once the Moon has its power plant.
+        Unlock(IncrementalUpgradeType.Tech, "Rockets");
+        session.Run("click Canvas/TopBar/MoonButton");
+        session.Run("wait 3");
+        Unlock(IncrementalUpgradeType.Building, "Workplace9");
+        Assert.Contains("+ WorldMoon/MarsPortal/BuyPanel/BuyButton [button]", session.Run("wait 1"));
     }
 }

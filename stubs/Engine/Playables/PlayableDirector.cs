@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Playables.PlayableDirector (Unity engine, not available here): plays its
 // timeline for `duration` seconds on the game clock, then stops as a timeline with wrap mode None does.
-// Nothing is animated; the timeline is a blank asset unless one is set.
+// Nothing is animated; the timeline is a blank asset unless one is set. Playing starts the graph of
+// the asset's playable, and each frame processes it at the director's time.
 using System.Collections.Generic;
 using UnityEngine.Timeline;
 
@@ -13,6 +14,7 @@ namespace UnityEngine.Playables
         double m_Duration;
 
         PlayableAsset asset;
+        Playable graph;
         readonly Dictionary<Object, Object> bindings = new Dictionary<Object, Object>();
 
         public double duration
@@ -39,8 +41,16 @@ namespace UnityEngine.Playables
         // Like Unity, an inactive director does not play.
         public void Play()
         {
-            if (enabled && gameObject.activeInHierarchy)
-                state = PlayState.Playing;
+            if (!enabled || !gameObject.activeInHierarchy || state == PlayState.Playing)
+                return;
+            state = PlayState.Playing;
+            graph = playableAsset.CreatePlayable(new PlayableGraph(), gameObject);
+            GraphBehaviour()?.OnGraphStart(graph);
+        }
+
+        IPlayableBehaviour GraphBehaviour()
+        {
+            return graph.GetHandle()?.behaviour as IPlayableBehaviour;
         }
 
         public void Stop()
@@ -68,6 +78,9 @@ namespace UnityEngine.Playables
             if (state != PlayState.Playing)
                 return;
             time += Time.deltaTime;
+            if (graph.GetHandle() != null)
+                graph.GetHandle().time = time;
+            GraphBehaviour()?.ProcessFrame(graph, new FrameData(), null);
             if (time >= m_Duration)
                 Stop();
         }

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Social (Unity engine, not available here): there is no game service to
-// sign in to, so the player is never signed in and every report answers false.
+// sign in to, so the player is not signed in and every report answers false, unless a test's own
+// call sets SignedIn; reports are logged.
 using System;
 using UnityEngine.SocialPlatforms;
 
@@ -7,16 +8,19 @@ namespace UnityEngine
 {
     public static class Social
     {
+        // Stand-in only: set by a test's own call.
+        public static bool SignedIn;
+
         sealed class LocalUser : ILocalUser
         {
             public bool authenticated
             {
-                get { return false; }
+                get { return SignedIn; }
             }
 
             public void Authenticate(Action<bool> callback)
             {
-                callback(false);
+                callback(SignedIn);
             }
         }
 
@@ -24,7 +28,8 @@ namespace UnityEngine
 
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            callback(false);
+            Debug.Log("Social: ReportProgress " + achievementID + " " + progress);
+            callback(SignedIn);
         }
 
         public static void ShowAchievementsUI()

@@ -68,9 +68,14 @@ namespace UnityEngine
             pressed.Add(key);
         }
 
+        // As on Android: the focus goes before the pause and comes back after the resume.
         public static void Pause(bool paused)
         {
+            if (paused)
+                Broadcast(m => m.OnApplicationFocus, false);
             Broadcast(m => m.OnApplicationPause, paused);
+            if (!paused)
+                Broadcast(m => m.OnApplicationFocus, true);
         }
 
         public static void Reset()

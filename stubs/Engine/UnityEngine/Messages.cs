@@ -9,7 +9,7 @@ namespace UnityEngine
     {
         static readonly Dictionary<Type, Messages> cache = new Dictionary<Type, Messages>();
 
-        internal MethodInfo Awake, Start, Update, LateUpdate, OnEnable, OnDisable, OnDestroy, OnApplicationPause, OnApplicationQuit;
+        internal MethodInfo Awake, Start, Update, LateUpdate, OnEnable, OnDisable, OnDestroy, OnApplicationPause, OnApplicationFocus, OnApplicationQuit;
 
         internal static Messages Of(Type t)
         {
@@ -25,6 +25,7 @@ namespace UnityEngine
                     OnDisable = Find(t, "OnDisable", 0),
                     OnDestroy = Find(t, "OnDestroy", 0),
                     OnApplicationPause = Find(t, "OnApplicationPause", 1),
+                    OnApplicationFocus = Find(t, "OnApplicationFocus", 1),
                     OnApplicationQuit = Find(t, "OnApplicationQuit", 0),
                 };
                 cache[t] = m;
