@@ -153,6 +153,9 @@ public static class SceneBuilders
             stats.StatsTemplate = card.AddComponent<BuildingHUDStats>();
             stats.StatsTemplate.ImproveButton = Add<RepeatButton>(card, "ImproveButton");
             stats.StatsTemplate.ImproveButton.gameObject.AddComponent<Image>();
+            // The start tutorial's tap hint leaves with its exit timeline.
+            stats.StatsTemplate.TapTutorial = Child(card, "TapTutorial");
+            Activation(Timeline(card, "TimelineUpgradeTutorialExit", 0.5), stats.StatsTemplate.TapTutorial, false);
             var trade = Child(root, "ExchangeTemplate");
             trade.AddComponent<RectTransform>();
             stats.ExchangeTemplate = trade.AddComponent<BuildingHUDExchange>();
@@ -171,6 +174,8 @@ public static class SceneBuilders
     static void TutorialSteps(StartTutorialPanel panel)
     {
         panel.tutorial = Add<StepsTutorial>(panel.gameObject, "Tutorial");
+        // The steps' camera and card actions.
+        var actions = panel.tutorial.gameObject.AddComponent<UITutorialActions>();
         // The hint that points at the farm's site is the tutorial's own card.
         var farm = Child(panel.gameObject, "BuyFarm");
         farm.AddComponent<RectTransform>();
@@ -188,8 +193,11 @@ public static class SceneBuilders
             Step(TutorialStep.StepType.WaitForPanelVisible),
             Step(TutorialStep.StepType.CustomAction, () => panel.BuyFarm.gameObject.SetActive(true)),
             Step(TutorialStep.StepType.WaitForBuilding),
-            Step(TutorialStep.StepType.CustomAction, () => panel.BuyFarm.gameObject.SetActive(false)),
+            Step(TutorialStep.StepType.CustomAction, () => { panel.BuyFarm.gameObject.SetActive(false); actions.LookAtBuilding("Workplace1"); }),
             new TutorialStep { stepType = TutorialStep.StepType.WaitForPanelVisible, panel = TutorialStep.PanelEnum.BuildingCreate },
+            Step(TutorialStep.StepType.CustomAction, () => actions.SetFarmTapTutorialActive(true)),
+            Step(TutorialStep.StepType.WaitForImprovementLevel, null, 2),
+            Step(TutorialStep.StepType.CustomAction, () => actions.SetFarmTapTutorialActive(false)),
         });
     }
 

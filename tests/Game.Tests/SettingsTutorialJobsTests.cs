@@ -198,8 +198,17 @@ public class SettingsTutorialJobsTests
         session.Run("wait 1");
         session.Run("click WorldEarth/SiteWorkplace1/BuildHud/BuildButton");
         Assert.False(Tutorial.BuyFarm.gameObject.activeSelf);
+        // The camera frames the new farm; once its card is back, the tap hint asks for one improvement.
+        Assert.Equal(100, Game.Instance.WorldCamera.Distance);
         session.Run("click Canvas/BuildingCreate/CloseButton");
         session.Run("wait 0.1");
+        Assert.True(Card.TapTutorial.activeSelf);
+        Assert.False(Tutorial.tutorial.Done);
+        Game.Instance.Incremental.IncrementAmount(new IncrementalAmount(IncrementalCurrency.Taps, 25));
+        session.Run("wait 1");
+        session.Run("click Canvas/BuildingStats/StatsTemplate(Clone)/ImproveButton");
+        session.Run("wait 1");
+        Assert.False(Card.TapTutorial.activeSelf);
         Assert.True(Tutorial.tutorial.Done);
         Assert.False(Tutorial.Visible);
         session.Restart();

@@ -27,6 +27,10 @@ public class ShopJobsTests
         session.Run("click WorldEarth/SiteWorkplace1/BuildHud/BuildButton");
         session.Run("wait 1");
         session.Run("click Canvas/BuildingCreate/CloseButton");
+        Game.Instance.Incremental.IncrementAmount(new IncrementalAmount(IncrementalCurrency.Taps, 25));
+        session.Run("wait 1");
+        session.Run("click Canvas/BuildingStats/StatsTemplate(Clone)/ImproveButton");
+        session.Run("wait 0.1");
         Assert.True(SaveManager.Current.StartTutorialComplete);
         return session;
     }

@@ -100,14 +100,15 @@ public class WorldJobsTests
         var changes = session.Run("wait 2");
         Assert.Contains("+ WorldMoon/SiteWorkplace1/BuildHud/BuildButton [button]", changes);
         Assert.Contains("- WorldEarth/SiteWorkplace1/BuildHud/BuildButton [button]", changes);
-        Assert.Contains("+ Canvas/TopBar/EarthButton [button]", changes);
-        Assert.Contains("- Canvas/TopBar/MoonButton [button]", changes);
         Assert.Equal(PanelMask.None, Gui.Views.GlobalHideMask);
 
         session.Run("wait 6");
         session.Restart();
         Assert.Equal("Moon", SaveManager.Current.CurrentWorld);
         Assert.Equal("Moon", Game.Instance.World.World.Name);
+        screen = session.Run("screen");
+        Assert.Contains("Canvas/TopBar/EarthButton [button]", screen);
+        Assert.DoesNotContain("Canvas/TopBar/MoonButton", screen);
 
         session.Run("click Canvas/TopBar/MarsButton");
         session.Run("wait 3");
