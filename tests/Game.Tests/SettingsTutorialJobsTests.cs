@@ -240,4 +240,41 @@ public class SettingsTutorialJobsTests
         Assert.False(Card.HoldTutorial.activeSelf);
         Assert.False(Gui.Views.MainMenu.VisitShopForGiftTutorial.activeSelf);
     }
+
+    [Fact]
+    public void NewTechAndCameraHintsShowOnceAndAreSavedAsDone()
+    {
+        var session = new GameSession();
+        SaveManager.Current.StartTutorialComplete = true;
+        Game.Instance.Incremental.Unlock(Dinos.ByName("Rex").IncrementalUpgrade);
+        Game.Instance.SaveIncremental();
+        session.Restart();
+        var paleo = GameHost.Find("Canvas/TechList/AgeTemplate(Clone)").GetComponent<TechAgeItem>();
+        Game.Instance.Incremental.IncrementAmount(new IncrementalAmount(IncrementalCurrency.Taps, 100000));
+        Game.Instance.Incremental.IncrementAmount(Game.Instance.Incremental.GetPrice(Techs.ByName("Fire").IncrementalUpgrade));
+        session.Run("tap WorldEarth");
+        Assert.True(paleo.NewTechTutorial.activeSelf);
+        session.Run("click Canvas/TechList/AgeTemplate(Clone)/Toggle");
+        session.Run("click Canvas/TechList/AgeTemplate(Clone)/List/ItemTemplate(Clone)/Button");
+        session.Run("wait 1");
+        Assert.True(SaveManager.Current.NewTechTutorialComplete);
+        Assert.False(paleo.NewTechTutorial.activeSelf);
+
+        // The second dino's announcement points at the camera, until the camera is opened.
+        var hint = Gui.Views.TopBar.CameraTutorial;
+        session.Run("click Canvas/TopBar/DinoButton/Button");
+        session.Run("click Canvas/DinoList/BuyButton");
+        Assert.False(hint.activeSelf);
+        session.Run("click Canvas/DinoUnlock/OkButton");
+        Assert.True(hint.activeSelf);
+        session.Run("click Canvas/TopBar/CameraButton");
+        session.Run("click Canvas/DinoCamera/CloseButton");
+        Assert.False(hint.activeSelf);
+
+        session.Run("wait 6");
+        session.Restart();
+        Assert.True(SaveManager.Current.NewTechTutorialComplete && SaveManager.Current.CameraTutorialComplete);
+        Assert.False(Gui.Views.TopBar.CameraTutorial.activeSelf);
+        Assert.False(GameHost.Find("Canvas/TechList/AgeTemplate(Clone)").GetComponent<TechAgeItem>().NewTechTutorial.activeSelf);
+    }
 }
