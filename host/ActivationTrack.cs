@@ -1,3 +1,4 @@
+// Stand-in for a Unity Timeline activation track (Unity, not available here), placed by the host's scenes.
 using UnityEngine;
 using UnityEngine.Playables;
 
