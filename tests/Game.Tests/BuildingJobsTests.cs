@@ -22,13 +22,6 @@ public class BuildingJobsTests
         session.Run("click " + Build1);
     }
 
-    // No building pays out during the next frames, so a balance only changes by the player's action.
-    static void NoPayout()
-    {
-        foreach (var building in Incremental.Buildings)
-            building.SecondsSinceLastGeneration = 0;
-    }
-
     [Fact]
     public void BuildButtonBuysTheWorkplaceWhenAffordableAndItIsInEveryWorldAfterARestart()
     {
@@ -52,7 +45,7 @@ public class BuildingJobsTests
         session.Run("wait 6");
         session.Restart();
 
-        var worlds = (System.Collections.Generic.List<WorldBehaviour>)typeof(Game).GetField("worlds", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Game.Instance);
+        var worlds = Worlds();
         Assert.Equal(Worlds.List.Length, worlds.Count);
         foreach (var world in worlds)
             Assert.True(world.BuildingSites[0].BuildingBehaviour);

@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -10,21 +8,9 @@ using static GameSession;
 
 public class CoreJobsTests
 {
-    static IncrementalState Incremental => Game.Instance.Incremental;
-
     static void Own(IncrementalUpgradeType type, string name)
     {
         Incremental.Unlock(new IncrementalUpgrade { Type = type, Name = name });
-    }
-
-    // A game changed by setup, saved and started again.
-    static GameSession Restarted(Action setup)
-    {
-        var session = new GameSession();
-        setup();
-        Game.Instance.SaveIncremental();
-        session.Restart();
-        return session;
     }
 
     // Past the start tutorial, with the berry bush.
@@ -224,7 +210,7 @@ public class CoreJobsTests
             Incremental.DinoStates[1].World = "Moon";
         });
 
-        var worlds = (List<WorldBehaviour>)typeof(Game).GetField("worlds", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game.Instance);
+        var worlds = Worlds();
         // A dino saved with no world goes to the first one, which its state then names.
         var rex = Assert.Single(worlds[0].Dinos);
         Assert.Equal("Rex", rex.Dino.Name);

@@ -1,11 +1,11 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Achievements;
 using I2.Loc;
 using Prime31;
 using UnityEngine;
 using Xunit;
+using static GameSession;
 
 public class ProgressJobsTests
 {
@@ -14,24 +14,6 @@ public class ProgressJobsTests
     static void Give(double taps)
     {
         Game.Instance.Incremental.IncrementAmount(new IncrementalAmount(IncrementalCurrency.Taps, taps));
-    }
-
-    static List<string> Log(Action run)
-    {
-        var log = new List<string>();
-        Application.LogCallback record = (text, stack, type) => log.Add(text);
-        Application.logMessageReceived += record;
-        try { run(); }
-        finally { Application.logMessageReceived -= record; }
-        return log;
-    }
-
-    static void BuildBerryBush(GameSession session)
-    {
-        Give(1000);
-        session.Run("tap WorldEarth");
-        session.Run("click WorldEarth/SiteWorkplace1/BuildHud/BuildButton");
-        session.Run("click Canvas/BuildingCreate/CloseButton");
     }
 
     // Dinos bought through the dino button on the building cards.
@@ -65,7 +47,7 @@ public class ProgressJobsTests
         Assert.Equal("Upgrade Berry Bush 5 times", menu.missionContent.ActualText);
         Assert.Equal("10 diamonds", menu.rewardContent.ActualText);
 
-        BuildBerryBush(session);
+        session.BuildBerryBush(1000);
         for (int i = 0; i < 3; i++)
             session.Run(Improve);
         Assert.Equal(4, missions.GetBuildingLevels("Workplace1"));
@@ -152,9 +134,9 @@ public class ProgressJobsTests
     {
         var session = new GameSession();
         Social.SignedIn = true;
-        var reports = Log(() =>
+        var reports = Log(_ =>
         {
-            BuildBerryBush(session);
+            session.BuildBerryBush(1000);
             // The same event again reports nothing.
             AchievementManager.Instance.NotifyBuild(BuildingTypes.ByName("Workplace1"));
         }).Where(l => l.StartsWith("Social: ReportProgress")).ToList();
@@ -166,7 +148,7 @@ public class ProgressJobsTests
 
         session.Run("wait 6");
         Social.SignedIn = false;
-        reports = Log(session.Restart).Where(l => l.StartsWith("Social: ReportProgress")).ToList();
+        reports = Log(_ => session.Restart()).Where(l => l.StartsWith("Social: ReportProgress")).ToList();
         Assert.Empty(reports);
         Assert.Equal(1, AchievementManager.Instance.AchievedCount);
     }
@@ -175,12 +157,12 @@ public class ProgressJobsTests
     public void PauseSchedulesTheForecastNotificationsAndResumeCancelsThem()
     {
         var session = new GameSession();
-        BuildBerryBush(session);
+        session.BuildBerryBush(1000);
         session.Run("click Canvas/MainMenu/AdBoost/Button");
         session.Run("click Canvas/AdBoost/AdButton");
         var amounts = Game.Instance.Incremental.Amounts.Select(a => a.Amount).ToArray();
 
-        var log = Log(() => session.Run("pause"));
+        var log = Log(_ => session.Run("pause"));
 
         var scheduled = EtceteraAndroid.scheduledNotifications.OrderBy(n => n.Key).Select(n => n.Value).ToList();
         Assert.Equal(new[] { ScriptLocalization.NotificationAdBoostEnd, BuildingTypes.ByName("Workplace2").Notification, ScriptLocalization.NotificationDinosaur },
@@ -223,7 +205,7 @@ public class ProgressJobsTests
         // A save that was never answered: "yes" opens the store page and disables the prompt.
         SaveManager.Current.RateUsDisabled = false;
         Due(session);
-        var log = Log(() => session.Run("click Canvas/RateUs/YesButton"));
+        var log = Log(_ => session.Run("click Canvas/RateUs/YesButton"));
         Assert.Contains("OpenURL market://details?id=com.example.game", log);
         Assert.True(SaveManager.Current.RateUsDisabled);
         Due(session);

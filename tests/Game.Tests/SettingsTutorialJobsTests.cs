@@ -1,10 +1,10 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static GameSession;
 
 public class SettingsTutorialJobsTests
 {
@@ -14,24 +14,6 @@ public class SettingsTutorialJobsTests
     static BuildingHUDStats Card => Gui.Views.BuildingStats.GetBuildingHud(Game.Instance.Incremental.Buildings[0]);
 
     static float Volume(string name) => Game.Instance.AudioMixer.GetFloat(name, out var value) ? value : float.NaN;
-
-    static List<string> Log(Action<List<string>> act)
-    {
-        var log = new List<string>();
-        Application.LogCallback record = (text, stack, type) => log.Add(text);
-        Application.logMessageReceived += record;
-        act(log);
-        Application.logMessageReceived -= record;
-        return log;
-    }
-
-    static void BuildBerryBush(GameSession session)
-    {
-        Game.Instance.Incremental.IncrementAmount(new IncrementalAmount(IncrementalCurrency.Taps, 100000));
-        session.Run("tap WorldEarth");
-        session.Run("click WorldEarth/SiteWorkplace1/BuildHud/BuildButton");
-        session.Run("click Canvas/BuildingCreate/CloseButton");
-    }
 
     static void OpenSecretSettings(GameSession session)
     {
@@ -138,7 +120,7 @@ public class SettingsTutorialJobsTests
     {
         var session = new GameSession();
         var incremental = Game.Instance.Incremental;
-        BuildBerryBush(session);
+        session.BuildBerryBush(100000);
         session.Run("hold Canvas/BuildingStats/StatsTemplate(Clone)/ImproveButton 6");
         session.Run("click Canvas/BuildingStats/StatsTemplate(Clone)/LevelUpButton");
         session.Run("click Canvas/BuildingLevelUp/OkButton");
@@ -220,7 +202,7 @@ public class SettingsTutorialJobsTests
     {
         var session = new GameSession();
         SaveManager.Current.StartTutorialComplete = true;
-        BuildBerryBush(session);
+        session.BuildBerryBush(100000);
         Assert.True(Card.HoldTutorial.activeSelf);
         session.Run("hold Canvas/BuildingStats/StatsTemplate(Clone)/ImproveButton 3");
         Assert.False(Card.HoldTutorial.activeSelf);

@@ -22,24 +22,17 @@ public class TechDinoJobsTests
     // A game past its start tutorial with these unlocks, saved and loaded again.
     static GameSession Started(params IncrementalUpgrade[] unlocks)
     {
-        var session = new GameSession();
-        foreach (var upgrade in unlocks)
-            Incremental.Unlock(upgrade);
-        SaveManager.Current.StartTutorialComplete = true;
-        Game.Instance.SaveIncremental();
-        session.Restart();
-        return session;
+        return Restarted(() =>
+        {
+            foreach (var upgrade in unlocks)
+                Incremental.Unlock(upgrade);
+            SaveManager.Current.StartTutorialComplete = true;
+        });
     }
 
     static IncrementalUpgrade Building(string name) => BuildingTypes.ByName(name).IncrementalUpgrade;
     static IncrementalUpgrade Tech(string name) => Techs.ByName(name).IncrementalUpgrade;
     static IncrementalUpgrade Dino(string name) => Dinos.ByName(name).IncrementalUpgrade;
-
-    static void NoPayout()
-    {
-        foreach (var building in Incremental.Buildings)
-            building.SecondsSinceLastGeneration = 0;
-    }
 
     [Fact]
     public void ResearchBuysAnAffordableTechOfAnOpenAgeAndAppliesItsMultiplier()

@@ -1,17 +1,10 @@
-using System.Collections.Generic;
 using System.Linq;
 using Achievements;
 using Xunit;
+using static GameSession;
 
 public class WorldJobsTests
 {
-    static IncrementalState Incremental => Game.Instance.Incremental;
-
-    static List<WorldBehaviour> Worlds()
-    {
-        return (List<WorldBehaviour>)typeof(Game).GetField("worlds", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Game.Instance);
-    }
-
     static WorldBehaviour WorldNamed(string name)
     {
         return Worlds().Single(w => w.World.Name == name);
@@ -26,13 +19,13 @@ public class WorldJobsTests
     // A game in the Modern age (Rockets is the next tech) with the four dinos, loaded from its save.
     static GameSession ModernAge(params string[] extraTechs)
     {
-        var session = new GameSession();
-        SaveManager.Current.StartTutorialComplete = true;
-        Unlock(IncrementalUpgradeType.Tech, "Fire", "Cloth", "Wheel", "Bartering", "Money", "SteamEngine");
-        Unlock(IncrementalUpgradeType.Tech, extraTechs);
-        Unlock(IncrementalUpgradeType.Dino, Dinos.List.Select(d => d.Name).ToArray());
-        Game.Instance.SaveIncremental();
-        session.Restart();
+        var session = Restarted(() =>
+        {
+            SaveManager.Current.StartTutorialComplete = true;
+            Unlock(IncrementalUpgradeType.Tech, "Fire", "Cloth", "Wheel", "Bartering", "Money", "SteamEngine");
+            Unlock(IncrementalUpgradeType.Tech, extraTechs);
+            Unlock(IncrementalUpgradeType.Dino, Dinos.List.Select(d => d.Name).ToArray());
+        });
         Incremental.IncrementAmount(new IncrementalAmount(IncrementalCurrency.Dollars, (BigNum)1e12));
         return session;
     }
