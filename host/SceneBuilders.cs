@@ -21,11 +21,10 @@ public static class SceneBuilders
     // The timelines that scripts play on a view by name (GuiView finds its "Timeline<Key>" children).
     static readonly Dictionary<string, string[]> ViewTimelines = new Dictionary<string, string[]>
     {
-        ["TopBar"] = new[] { "Tap", "DinoTutorial" },
+        ["TopBar"] = new[] { "Tap" },
         ["TechList"] = new[] { "EraChange", "AgesIntro", "AgesOutro" },
         ["MissionsMenu"] = new[] { "Reward" },
         ["UfoBonus"] = new[] { "Bonus" },
-        ["StartTutorial"] = new[] { "TapText" },
     };
 
     // The generic resource each world's scene holds.
@@ -37,7 +36,7 @@ public static class SceneBuilders
 
     public static void Register()
     {
-        HostLoop.RegisterScene(FirstScene, 0, Main);
+        HostLoop.RegisterScene(FirstScene, 0, MainScene);
         HostLoop.RegisterScene("Gui", -1, GuiScene);
         foreach (var scene in Resources.Load<GuiScenes>("GuiViewList").Scenes)
         {
@@ -55,7 +54,7 @@ public static class SceneBuilders
     }
 
     // The singletons the scripts find by Instance or FindObjectOfType.
-    static GameObject Main()
+    static GameObject MainScene()
     {
         var root = new GameObject(FirstScene);
         var game = Add<Game>(root, "Game");

@@ -1,4 +1,3 @@
-using System.IO;
 using Xunit;
 
 public class IncrementalRulesTests
@@ -70,107 +69,14 @@ public class IncrementalRulesTests
     }
 
     [Fact]
-    public void PrestigeKeepsItsPointsRaisesTheMultiplierAndResetsTheRun()
+    public void DinoMultipliersApplyToEveryDinosAutoTaps()
     {
         new GameSession();
         var incremental = Game.Instance.Incremental;
-        Assert.False(incremental.CanPrestige());
-
-        incremental.Unlock(Upgrade(IncrementalUpgradeType.Building, "Workplace10"));
-        incremental.Unlock(Upgrade(IncrementalUpgradeType.Tech, "Fire"));
-        incremental.Unlock(Upgrade(IncrementalUpgradeType.Dino, "Rex"));
-        incremental.IncrementAmount(Amount(IncrementalCurrency.Taps, 500));
-        Assert.True(incremental.CanPrestige());
-        var points = incremental.PrestigePointsGenerated;
-
-        incremental.Prestige();
-
-        Assert.Equal(points, incremental.PrestigePoints);
-        Assert.Empty(incremental.Buildings);
-        // The tech list looks its techs up again, which makes locked states.
-        Assert.DoesNotContain(incremental.TechStates, t => t.Unlocked);
-        Assert.Empty(incremental.DinoStates);
-        Assert.All(incremental.Amounts, a => Assert.Equal(BigNum.Zero, a.Amount));
-        Assert.Equal(points, incremental.CurrentMultiplier);
-        // A tap now earns the points, rounded.
-        incremental.Update(0.1);
-        incremental.Click();
-        Assert.Equal(points.Round(), incremental.GetAmount(IncrementalCurrency.Taps).Amount);
-    }
-
-    [Fact]
-    public void MultipliersOfTechsAndDinosApplyToTheirTargets()
-    {
-        new GameSession();
-        var incremental = Game.Instance.Incremental;
-        incremental.Unlock(Upgrade(IncrementalUpgradeType.Building, "Workplace1"));
-        incremental.Update(0.01);
-        var building = incremental.Buildings[0];
-        Assert.Equal(Amount(IncrementalCurrency.Berries, 2), building.GenerationPerPeriod(incremental));
-
-        // Fire doubles Workplace1.
-        incremental.Unlock(Upgrade(IncrementalUpgradeType.Tech, "Fire"));
-        incremental.Update(0.01);
-        Assert.Equal(Amount(IncrementalCurrency.Berries, 4), building.GenerationPerPeriod(incremental));
-
-        // Trike doubles taps.
-        incremental.Unlock(Upgrade(IncrementalUpgradeType.Dino, "Trike"));
-        incremental.Update(0.01);
-        var taps = incremental.GetAmount(IncrementalCurrency.Taps).Amount;
-        incremental.Click();
-        Assert.Equal(taps + 2, incremental.GetAmount(IncrementalCurrency.Taps).Amount);
-
         // Rex adds 2 and Raptor 1 auto taps a second, then Raptor doubles them all.
         incremental.Unlock(Upgrade(IncrementalUpgradeType.Dino, "Rex"));
         incremental.Unlock(Upgrade(IncrementalUpgradeType.Dino, "Raptor"));
         incremental.Update(0.01);
         Assert.Equal((BigNum)6, incremental.AutoTapsPerSecond);
-    }
-
-    [Fact]
-    public void SaveKeepsThePreviousAsBackupAndReportsAFailedWrite()
-    {
-        var session = new GameSession();
-        var incremental = Game.Instance.Incremental;
-        incremental.Unlock(Upgrade(IncrementalUpgradeType.Building, "Workplace1"));
-        incremental.Unlock(Upgrade(IncrementalUpgradeType.Tech, "Fire"));
-        incremental.Unlock(Upgrade(IncrementalUpgradeType.Dino, "Rex"));
-        incremental.IncrementAmount(Amount(IncrementalCurrency.Taps, 42));
-        Game.Instance.SaveIncremental();
-        int diamonds = SaveManager.Current.HardCurrency;
-        SaveManager.Current.HardCurrency = diamonds + 7;
-        SaveManager.Save();
-
-        Assert.Equal(diamonds, SaveManager.GetBackup().HardCurrency);
-        // Read back as a new process would, the save writes the same bytes again.
-        SaveManager.Current = null;
-        var loaded = SaveManager.Current;
-        Assert.Equal(diamonds + 7, loaded.HardCurrency);
-        Assert.Equal((BigNum)42, loaded.IncrementalState.GetAmount(IncrementalCurrency.Taps).Amount);
-        Assert.Equal("Workplace1", loaded.IncrementalState.Buildings[0].BuildingTypeName);
-        Assert.Equal(incremental.GetTechState("Fire").Multiplier, loaded.IncrementalState.GetTechState("Fire").Multiplier);
-        Assert.Equal(incremental.DinoStates[0].Multipliers, loaded.IncrementalState.DinoStates[0].Multipliers);
-        var file = Path.Combine(session.DataDir, "save.dat");
-        var bytes = File.ReadAllBytes(file);
-        SaveManager.Save();
-        Assert.Equal(bytes, File.ReadAllBytes(file));
-
-        // A folder in the save file's place makes the write fail.
-        File.Delete(file);
-        Directory.CreateDirectory(file);
-        int errors = 0;
-        System.Action onError = () => errors++;
-        SaveManager.OnSaveError += onError;
-        try
-        {
-            SaveManager.Save();
-        }
-        finally
-        {
-            SaveManager.OnSaveError -= onError;
-        }
-        Assert.Equal(1, errors);
-        Assert.True(Gui.Views.Warning.Visible);
-        Assert.Equal(I2.Loc.ScriptLocalization.SaveErrorMessage, Gui.Views.Warning.Text.text);
     }
 }

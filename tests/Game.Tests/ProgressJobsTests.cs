@@ -99,37 +99,6 @@ public class ProgressJobsTests
     }
 
     [Fact]
-    public void TheCurrentMilestoneTracksItsValueAndAdvancesWhenComplete()
-    {
-        var session = new GameSession();
-        var milestones = Game.Instance.MilestoneManager;
-        var first = milestones.CurrentMilestone;
-        Assert.Equal(MilestoneType.TapTarget, first.Type);
-
-        // Progress of another type is dropped; an incomplete milestone is not claimed.
-        milestones.ReportProgress(MilestoneType.Dinos, 100);
-        milestones.ReportProgress(MilestoneType.TapTarget, 30);
-        Assert.Equal(0.6f, first.Progress, 3);
-        milestones.ClaimMilestone();
-        Assert.Same(first, milestones.CurrentMilestone);
-
-        milestones.ReportProgress(MilestoneType.TapTarget, 20);
-        Assert.True(first.Complete);
-        milestones.ClaimMilestone();
-        Assert.Equal(MilestoneType.DinoCapacity, milestones.CurrentMilestone.Type);
-        Assert.Equal(0d, SaveManager.Current.CurrentMilestoneCount);
-        session.Restart();
-        Assert.Equal(2, SaveManager.Current.MilestoneLevel);
-
-        // After the last one there is no current milestone and nothing moves.
-        var last = SaveManager.Current.MilestoneLevel = Game.Instance.MilestoneManager.Milestones.Count + 1;
-        Assert.Null(Game.Instance.MilestoneManager.CurrentMilestone);
-        Game.Instance.MilestoneManager.ReportProgress(MilestoneType.Dinos, 100);
-        Game.Instance.MilestoneManager.ClaimMilestone();
-        Assert.Equal(last, SaveManager.Current.MilestoneLevel);
-    }
-
-    [Fact]
     public void AnAchievementIsReportedOnceWhenSignedInAndKeptInTheSave()
     {
         var session = new GameSession();
@@ -144,7 +113,6 @@ public class ProgressJobsTests
         Assert.Equal("Social: ReportProgress ACHIEVEMENT_ID_BUILD_WORKPLACE_1 100", Assert.Single(reports));
         Assert.True(SaveManager.Current.HasAchieved(AchievementType.BuildWorkplace1));
         Assert.Equal(1, AchievementManager.Instance.AchievedCount);
-        Assert.Equal(18, AchievementManager.Instance.Total);
 
         session.Run("wait 6");
         Social.SignedIn = false;

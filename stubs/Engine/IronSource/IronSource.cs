@@ -22,7 +22,7 @@ public class IronSource
     public void showRewardedVideo()
     {
         Debug.Log("IronSource: showRewardedVideo");
-        IronSourceEvents.RewardedVideoWatched(new IronSourcePlacement("DefaultRewardedVideo", "Reward", 1));
+        IronSourceEvents.RewardedVideoWatched(new IronSourcePlacement());
     }
 
     public void onApplicationPause(bool paused)

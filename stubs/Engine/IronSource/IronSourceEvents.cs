@@ -3,13 +3,11 @@ using System;
 
 public static class IronSourceEvents
 {
-    public static event Action onRewardedVideoAdOpenedEvent;
     public static event Action<IronSourcePlacement> onRewardedVideoAdRewardedEvent;
     public static event Action onRewardedVideoAdClosedEvent;
 
     internal static void RewardedVideoWatched(IronSourcePlacement placement)
     {
-        onRewardedVideoAdOpenedEvent?.Invoke();
         onRewardedVideoAdRewardedEvent?.Invoke(placement);
         onRewardedVideoAdClosedEvent?.Invoke();
     }

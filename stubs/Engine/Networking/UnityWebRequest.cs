@@ -24,7 +24,6 @@ namespace UnityEngine.Networking
         public bool isNetworkError { get; private set; }
         public bool isHttpError { get; private set; }
         public string error { get; private set; }
-        public long responseCode { get; private set; }
 
         public static UnityWebRequest Put(string uri, byte[] bodyData)
         {
@@ -41,7 +40,7 @@ namespace UnityEngine.Networking
                     var request = new HttpRequestMessage(method, url) { Content = new ByteArrayContent(body) };
                     using (var response = await client.SendAsync(request))
                     {
-                        responseCode = (long)response.StatusCode;
+                        var responseCode = (long)response.StatusCode;
                         isHttpError = responseCode >= 400;
                         if (isHttpError)
                             error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;

@@ -154,11 +154,6 @@ namespace UnityEngine.SceneManagement
             return new Scene { data = scenes.Find(s => s.name == name) };
         }
 
-        public static Scene GetActiveScene()
-        {
-            return new Scene { data = active };
-        }
-
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
             if (!scene.isLoaded)

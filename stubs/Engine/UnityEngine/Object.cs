@@ -57,6 +57,17 @@ namespace UnityEngine
             return !(x == y);
         }
 
+        // Equals and the hash stay the plain ones; only the operators compare as Unity does.
+        public override bool Equals(object other)
+        {
+            return base.Equals(other);
+        }
+
+        public override int GetHashCode()
+        {
+            return base.GetHashCode();
+        }
+
         // Unity destroys at the end of the current frame.
         public static void Destroy(Object obj)
         {

@@ -3,6 +3,6 @@ namespace UnityEngine
 {
     public static class QualitySettings
     {
-        public static ShadowQuality shadows { get; set; } = ShadowQuality.All;
+        public static ShadowQuality shadows { get; set; }
     }
 }

@@ -13,11 +13,6 @@ namespace UnityEngine
             get { return HostLoop.FrameTime; }
         }
 
-        public static float unscaledDeltaTime
-        {
-            get { return HostLoop.FrameTime; }
-        }
-
         public static float realtimeSinceStartup
         {
             get { return (float)HostLoop.time; }

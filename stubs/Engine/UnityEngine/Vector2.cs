@@ -79,6 +79,17 @@ namespace UnityEngine
             return !(lhs == rhs);
         }
 
+        // Equals and the hash stay the plain ones; only the operators compare as Unity does.
+        public override bool Equals(object other)
+        {
+            return base.Equals(other);
+        }
+
+        public override int GetHashCode()
+        {
+            return base.GetHashCode();
+        }
+
         public static implicit operator Vector2(Vector3 v)
         {
             return new Vector2(v.x, v.y);
