@@ -24,6 +24,7 @@ public static class SceneBuilders
         ["TopBar"] = new[] { "Tap", "DinoTutorial" },
         ["TechList"] = new[] { "EraChange", "AgesIntro", "AgesOutro" },
         ["MissionsMenu"] = new[] { "Reward" },
+        ["RateUs"] = new[] { "Outro" },
         ["UfoBonus"] = new[] { "Bonus" },
         ["StartTutorial"] = new[] { "TapText" },
     };
@@ -111,6 +112,13 @@ public static class SceneBuilders
         var view = type != null ? root.AddComponent(type) : null;
         if (view is StartTutorialPanel tutorial)
             TutorialSteps(tutorial);
+        // A panel fades with the group on its root; the HUD hides under the Hud mask.
+        if (view is Panel panel)
+        {
+            panel.CanvasGroup = root.AddComponent<CanvasGroup>();
+            if (new[] { "MainMenu", "TopBar", "BuildingStats", "TechList" }.Contains(name))
+                panel.PanelMask = PanelMask.Hud;
+        }
         // The missions button's sprite tells whether a reward waits (the dino button is made too, or
         // the loader would take this one for it).
         if (view is TopBarPanel topBar)
@@ -144,6 +152,10 @@ public static class SceneBuilders
             techs.AgeTemplate = age.AddComponent<TechAgeItem>();
             techs.AgeTemplate.List = Child(age, "List");
             techs.AgeTemplate.ItemTemplate = Add<TechListItem>(techs.AgeTemplate.List, "ItemTemplate");
+            // The age banner shows while the age change plays.
+            techs.AgeChangeTitle = Add<TextMeshProUGUI>(root, "AgeChangeTitle");
+            techs.AgeChangeTitle.gameObject.SetActive(false);
+            Activation(root.transform.Find("TimelineEraChange").GetComponent<PlayableDirector>(), techs.AgeChangeTitle.gameObject, false);
         }
         // The building cards: the improve and trade buttons repeat while they are held.
         if (view is BuildingHUDPanel stats)
@@ -156,10 +168,22 @@ public static class SceneBuilders
             // The start tutorial's tap hint leaves with its exit timeline.
             stats.StatsTemplate.TapTutorial = Child(card, "TapTutorial");
             Activation(Timeline(card, "TimelineUpgradeTutorialExit", 0.5), stats.StatsTemplate.TapTutorial, false);
+            // So does the building tap hint.
+            stats.StatsTemplate.BuildingTapTutorial = Child(card, "BuildingTapTutorial");
+            stats.StatsTemplate.TapBuildingTutorialTimelineExit = Activation(Timeline(card, "TapBuildingTutorialTimelineExit", 0.5), stats.StatsTemplate.BuildingTapTutorial, false);
             var trade = Child(root, "ExchangeTemplate");
             trade.AddComponent<RectTransform>();
             stats.ExchangeTemplate = trade.AddComponent<BuildingHUDExchange>();
             stats.ExchangeTemplate.Button = Add<RepeatButton>(trade, "Button");
+        }
+        // Each service's controls are in the container shown on its platforms.
+        if (view is SettingsPanel settings)
+        {
+            settings.GooglePlayContainer = Child(root, "GooglePlayContainer");
+            settings.GooglePlay = Add<Button>(settings.GooglePlayContainer, "GooglePlay");
+            settings.GooglePlayText = Add<TextMeshProUGUI>(settings.GooglePlayContainer, "GooglePlayText");
+            settings.RestorePurchasesContainer = Child(root, "RestorePurchasesContainer");
+            settings.RestorePurchases = Add<Button>(settings.RestorePurchasesContainer, "RestorePurchases");
         }
         // The exit prompt that the back key opens: its buttons are wired in the scene.
         if (name == "ConfirmExit")
@@ -238,7 +262,9 @@ public static class SceneBuilders
         behaviour.FirstDinoPosition = Child(root, "FirstDinoPosition").transform;
         behaviour.FirstDinoPosition.position = Surface(0, CameraPitch);
 
-        var types = BuildingTypes.List;
+        // A world holds the workplaces named after it, Earth those of no other world
+        // (IncrementalSimulator.PossibleUpgrades).
+        var types = BuildingTypes.List.Where(t => (new[] { "Moon", "Mars" }.FirstOrDefault(t.MeshName.StartsWith) ?? "Earth") == world.Name).ToArray();
         behaviour.BuildingSites = new BuildingSite[types.Length];
         for (int i = 0; i < types.Length; i++)
         {

@@ -23,7 +23,7 @@ public class BuildingJobsTests
     }
 
     [Fact]
-    public void BuildButtonBuysTheWorkplaceWhenAffordableAndItIsInEveryWorldAfterARestart()
+    public void BuildButtonBuysTheWorkplaceWhenAffordableAndItIsBuiltAgainAfterARestart()
     {
         var session = new GameSession();
         session.Run("click " + Build1);
@@ -45,10 +45,7 @@ public class BuildingJobsTests
         session.Run("wait 6");
         session.Restart();
 
-        var worlds = Worlds();
-        Assert.Equal(Worlds.List.Length, worlds.Count);
-        foreach (var world in worlds)
-            Assert.True(world.BuildingSites[0].BuildingBehaviour);
+        Assert.True(Game.Instance.World.BuildingSites[0].BuildingBehaviour);
         // The cards of the empty sites follow the state after a load with a building.
         Assert.Contains("WorldEarth/SiteWorkplace2/BuildHud/BuildButton [button] [disabled]", session.Run("screen"));
     }

@@ -190,6 +190,7 @@ public class ProgressJobsTests
         Assert.True(Gui.Views.RateUs.Visible);
 
         session.Run("click Canvas/RateUs/LaterButton");
+        session.Run("wait 1");
         Assert.False(Gui.Views.RateUs.Visible);
         Assert.InRange(SaveManager.Current.NextRateUsTime - DateTime.Now, GameVars.TimeBetweenRateUs - TimeSpan.FromMinutes(1), GameVars.TimeBetweenRateUs);
         SaveManager.Save();
@@ -208,6 +209,10 @@ public class ProgressJobsTests
         var log = Log(_ => session.Run("click Canvas/RateUs/YesButton"));
         Assert.Contains("OpenURL market://details?id=com.example.game", log);
         Assert.True(SaveManager.Current.RateUsDisabled);
+        // The panel goes out and thanks the player.
+        session.Run("wait 1");
+        Assert.True(Gui.Views.OfflineReward.Visible);
+        Assert.False(Gui.Views.RateUs.Visible);
         Due(session);
         Assert.False(Gui.Views.RateUs.Visible);
     }

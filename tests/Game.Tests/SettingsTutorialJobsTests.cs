@@ -27,7 +27,12 @@ public class SettingsTutorialJobsTests
     public void SettingsTogglesSetTheMixerAndAreSavedAndTheServiceButtonsCallThrough()
     {
         var session = new GameSession();
-        session.Run("click Canvas/MainMenu/Settings/Button");
+        // Android shows the Google Play controls, not restore purchases.
+        var shown = session.Run("click Canvas/MainMenu/Settings/Button");
+        Assert.Contains("+ Canvas/Settings/GooglePlayContainer/GooglePlay [button]", shown);
+        Assert.Contains("+ Canvas/Settings/GooglePlayContainer/GooglePlayText \"Sign in\"", shown);
+        Assert.DoesNotContain("RestorePurchases", shown);
+        Assert.Equal("no object at Canvas/Settings/RestorePurchases", session.Run("click Canvas/Settings/RestorePurchases"));
         session.Run("click Canvas/Settings/Music");
         session.Run("click Canvas/Settings/SFX");
         Assert.Equal(-80, Volume("musicVolume"));
@@ -35,13 +40,12 @@ public class SettingsTutorialJobsTests
 
         // Never signed in: both end with the label on "Sign in".
         var label = Gui.Views.Settings.GooglePlayText;
-        foreach (var button in new[] { "GooglePlay", "Achievements" })
+        foreach (var button in new[] { "GooglePlayContainer/GooglePlay", "Achievements" })
         {
             label.text = "";
             session.Run("click Canvas/Settings/" + button);
             Assert.Equal(I2.Loc.ScriptLocalization.Login, label.text);
         }
-        Assert.Contains("RestorePurchases: nothing to restore on Android", Log(_ => session.Run("click Canvas/Settings/RestorePurchases")));
 
         for (int i = 0; i < 15; i++)
             session.Run("click Canvas/Settings/HiddenButton");
@@ -198,7 +202,7 @@ public class SettingsTutorialJobsTests
     }
 
     [Fact]
-    public void HoldAndVisitShopHintsShowOnceAndAreSavedAsDone()
+    public void HoldTapAndVisitShopHintsShowOnceAndAreSavedAsDone()
     {
         var session = new GameSession();
         SaveManager.Current.StartTutorialComplete = true;
@@ -206,6 +210,15 @@ public class SettingsTutorialJobsTests
         Assert.True(Card.HoldTutorial.activeSelf);
         session.Run("hold Canvas/BuildingStats/StatsTemplate(Clone)/ImproveButton 3");
         Assert.False(Card.HoldTutorial.activeSelf);
+
+        // After the tech hint and twenty minutes of play, the tap hint shows until the bush is tapped.
+        SaveManager.Current.NewTechTutorialComplete = true;
+        SaveManager.Current.AddPlayTime(20 * 60);
+        session.Run("wait 1");
+        Assert.True(Card.BuildingTapTutorial.activeSelf);
+        session.Run("tap WorldEarth/SiteWorkplace1");
+        session.Run("wait 1");
+        Assert.False(Card.BuildingTapTutorial.activeSelf);
 
         SaveManager.Current.NextGiftTime = DateTime.Now;
         session.Run("wait 1");
@@ -217,9 +230,9 @@ public class SettingsTutorialJobsTests
 
         session.Run("wait 6");
         session.Restart();
-        Assert.True(SaveManager.Current.HoldTutorialComplete && SaveManager.Current.VisitShopForGiftTutorialComplete);
+        Assert.True(SaveManager.Current.HoldTutorialComplete && SaveManager.Current.TapBuildingTutorialComplete && SaveManager.Current.VisitShopForGiftTutorialComplete);
         session.Run("wait 1");
-        Assert.False(Card.HoldTutorial.activeSelf);
+        Assert.False(Card.HoldTutorial.activeSelf || Card.BuildingTapTutorial.activeSelf);
         Assert.False(Gui.Views.MainMenu.VisitShopForGiftTutorial.activeSelf);
     }
 

@@ -85,7 +85,8 @@ public class TechDinoJobsTests
         var dino = Assert.Single(Game.Instance.World.Dinos);
         Assert.All(dino.Clothes, wear => Assert.Equal(wear.Age == "Ancient", wear.Options[0].activeSelf));
 
-        session.Run("wait 2");
+        // The banner leaves once the change is over.
+        Assert.Contains("- Canvas/TechList/AgeChangeTitle \"ANCIENT\"", session.Run("wait 2"));
         Assert.True(Gui.Views.TopBar.Visible);
     }
 

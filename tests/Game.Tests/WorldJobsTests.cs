@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Achievements;
 using Xunit;
 using static GameSession;
@@ -8,6 +9,12 @@ public class WorldJobsTests
     static WorldBehaviour WorldNamed(string name)
     {
         return Worlds().Single(w => w.World.Name == name);
+    }
+
+    // The sites the current world offers to build on, e.g. "WorldEarth/SiteWorkplace1".
+    static string[] Sites(string screen)
+    {
+        return Regex.Matches(screen, @"World\w+/Site\w+(?=/BuildHud/BuildButton)").Select(m => m.Value).ToArray();
     }
 
     static void Unlock(IncrementalUpgradeType type, params string[] names)
@@ -38,8 +45,10 @@ public class WorldJobsTests
 
         session.Run("click Canvas/TechList/AgeTemplate(Clone)[4]/Toggle");
         var changes = session.Run("click Canvas/TechList/AgeTemplate(Clone)[4]/List/ItemTemplate(Clone)/Button");
-        // The rocket is offered on Earth once its tech is unlocked; the trip starts at once.
+        // The rocket is offered on Earth once its tech is unlocked; the trip starts at once, the HUD hidden.
         Assert.Contains("+ WorldEarth/MoonRocket/BuyPanel/BuyButton [button]", changes);
+        Assert.Contains("+ Canvas/MainMenu/Settings/Button [button] [disabled]", changes);
+        Assert.Contains("+ Canvas/TopBar/DinoButton/Button [button] [disabled]", changes);
         Assert.True(SaveManager.Current.HasAchieved(AchievementType.ReachTheMoon));
         Assert.True(Gui.Views.Skip.Visible);
         session.Run("wait 1");
@@ -53,9 +62,9 @@ public class WorldJobsTests
         Assert.Equal("Moon", Game.Instance.World.World.Name);
         Assert.Equal(new[] { "Moon", "Moon", "Moon", "Earth" }, Incremental.DinoStates.Select(d => d.World));
         Assert.Equal(3, WorldNamed("Moon").Dinos.Count);
+        Assert.Contains("+ Canvas/MainMenu/Settings/Button [button]", session.Run("wait 1"));
 
         // The power plant on the Moon brings the portal, bought through the create view.
-        session.Run("wait 1");
         Assert.Contains("+ WorldMoon/MarsPortal/BuyPanel/BuyButton [button]", session.Run("click WorldMoon/SiteWorkplace9/BuildHud/BuildButton"));
         session.Run("click Canvas/BuildingCreate/CloseButton");
         changes = session.Run("click WorldMoon/MarsPortal/BuyPanel/BuyButton");
@@ -82,17 +91,19 @@ public class WorldJobsTests
         Unlock(IncrementalUpgradeType.Generic, "MarsPortal");
         session.Run("wait 1");
         var screen = session.Run("screen");
+        Assert.Equal(Enumerable.Range(1, 7).Select(i => "WorldEarth/SiteWorkplace" + i), Sites(screen));
         Assert.Contains("Canvas/TopBar/MoonButton [button]", screen);
         Assert.Contains("Canvas/TopBar/MarsButton [button]", screen);
         Assert.DoesNotContain("Canvas/TopBar/EarthButton", screen);
 
-        session.Run("click Canvas/TopBar/MoonButton");
-        // The camera travels first; the worlds swap halfway through.
+        // The camera travels first, the HUD hidden; the worlds swap halfway through.
+        Assert.Contains("+ Canvas/TopBar/MarsButton [button] [disabled]", session.Run("click Canvas/TopBar/MoonButton"));
         Assert.Equal(PanelMask.Hud, Gui.Views.GlobalHideMask);
         Assert.Equal("Earth", Game.Instance.World.World.Name);
         var changes = session.Run("wait 2");
-        Assert.Contains("+ WorldMoon/SiteWorkplace1/BuildHud/BuildButton [button]", changes);
+        Assert.Contains("+ WorldMoon/SiteWorkplace8/BuildHud/BuildButton [button]", changes);
         Assert.Contains("- WorldEarth/SiteWorkplace1/BuildHud/BuildButton [button]", changes);
+        Assert.Contains("+ Canvas/TopBar/MarsButton [button]", changes);
         Assert.Equal(PanelMask.None, Gui.Views.GlobalHideMask);
 
         session.Run("wait 6");
@@ -100,6 +111,7 @@ public class WorldJobsTests
         Assert.Equal("Moon", SaveManager.Current.CurrentWorld);
         Assert.Equal("Moon", Game.Instance.World.World.Name);
         screen = session.Run("screen");
+        Assert.Equal(new[] { "WorldMoon/SiteWorkplace8", "WorldMoon/SiteWorkplace9" }, Sites(screen));
         Assert.Contains("Canvas/TopBar/EarthButton [button]", screen);
         Assert.DoesNotContain("Canvas/TopBar/MoonButton", screen);
 
@@ -107,6 +119,7 @@ public class WorldJobsTests
         session.Run("wait 3");
         Assert.Equal("Mars", Game.Instance.World.World.Name);
         Assert.False(WorldNamed("Moon").gameObject.activeSelf);
+        Assert.Equal(new[] { "WorldMars/SiteWorkplace10" }, Sites(session.Run("screen")));
 
         // A switch to the world already shown does nothing.
         Game.Instance.ChangeWorld("Mars", true);
