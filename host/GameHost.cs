@@ -53,7 +53,7 @@ public class GameHost
         }
     }
 
-    const string Usage = "commands: wait S, click PATH, hold PATH S, tap PATH, drag X1 Y1 X2 Y2, back, pause, resume, screen, quit";
+    const string Usage = "commands: wait S, click PATH, hold PATH S, tap PATH, drag X1 Y1 X2 Y2, scroll DY, pinch D, back, pause, resume, screen, quit";
 
     string Run(string[] args)
     {
@@ -83,6 +83,14 @@ public class GameHost
                 break;
             case "drag":
                 Drag(new Vector2(Number(args, 1), Number(args, 2)), new Vector2(Number(args, 3), Number(args, 4)));
+                break;
+            case "scroll":
+                var wheel = new PointerEventData { scrollDelta = new Vector2(0, Number(args, 1)) };
+                Send<IScrollHandler>(UnityEngine.Object.FindObjectOfType<WorldInput>().gameObject, h => h.OnScroll(wheel));
+                HostLoop.Step();
+                break;
+            case "pinch":
+                Pinch(Number(args, 1));
                 break;
             case "back":
                 HostLoop.PressKey(KeyCode.Escape);
@@ -174,9 +182,30 @@ public class GameHost
         HostLoop.Step();
     }
 
-    static PointerEventData Pointer(Vector2 position)
+    // Two fingers down 800 px apart; the second moves the distance away from the first (negative:
+    // towards it), then both lift.
+    void Pinch(float distance)
     {
-        return new PointerEventData { position = position, pointerId = 0, eligibleForClick = true };
+        const int moves = 5;
+        var input = UnityEngine.Object.FindObjectOfType<WorldInput>().gameObject;
+        var fingers = new[] { Pointer(new Vector2(140, 960)), Pointer(new Vector2(940, 960), 1) };
+        foreach (var finger in fingers)
+            Send<IBeginDragHandler>(input, h => h.OnBeginDrag(finger));
+        for (int i = 1; i <= moves; i++)
+        {
+            HostLoop.Step();
+            var moved = Pointer(fingers[1].position + new Vector2(distance * i / moves, 0), 1);
+            moved.delta = new Vector2(distance / moves, 0);
+            Send<IDragHandler>(input, h => h.OnDrag(moved));
+        }
+        foreach (var finger in fingers)
+            Send<IEndDragHandler>(input, h => h.OnEndDrag(finger));
+        HostLoop.Step();
+    }
+
+    static PointerEventData Pointer(Vector2 position, int id = 0)
+    {
+        return new PointerEventData { position = position, pointerId = id, eligibleForClick = true };
     }
 
     static void Send<T>(GameObject target, Action<T> send)
@@ -210,27 +239,33 @@ public class GameHost
         return string.Join("\n", lines);
     }
 
-    // The active objects under the interface canvas that show a text or are buttons, and the buttons
-    // on the current world.
+    // The world camera's view, then the active objects under the interface canvas and on the current
+    // world that show a text, are buttons or are hints.
     static List<KeyValuePair<string, string>> Listing()
     {
         var lines = new List<KeyValuePair<string, string>>();
-        if (Gui.HasInstance() && Gui.Instance.Canvas != null)
-            List(Gui.Instance.Canvas.transform, null, true, lines);
         if (Ready)
-            List(Game.Instance.World.transform, null, false, lines);
+        {
+            var camera = Game.Instance.WorldCamera;
+            lines.Add(new KeyValuePair<string, string>("WorldCamera", " {Yaw=" + Mathf.RoundToInt(camera.Scroll.Offset.x) + ", Pitch="
+                + Mathf.RoundToInt(camera.Scroll.Offset.y) + ", Distance=" + Mathf.RoundToInt(camera.Distance) + "}"));
+        }
+        if (Gui.HasInstance() && Gui.Instance.Canvas != null)
+            List(Gui.Instance.Canvas.transform, null, lines);
+        if (Ready)
+            List(Game.Instance.World.transform, null, lines);
         return lines;
     }
 
-    static void List(Transform t, string path, bool texts, List<KeyValuePair<string, string>> lines)
+    static void List(Transform t, string path, List<KeyValuePair<string, string>> lines)
     {
         if (!t.gameObject.activeSelf)
             return;
         path = path == null ? t.name : path + "/" + Segment(t);
-        var text = texts ? t.GetComponent<TMP_Text>() : null;
+        var text = t.GetComponent<TMP_Text>();
         var button = t.GetComponent<Button>();
         var shows = "";
-        var source = texts ? t.GetComponent<TextSource>() : null;
+        var source = t.GetComponent<TextSource>();
         if (text != null && !string.IsNullOrEmpty(text.text))
             shows += " \"" + text.text.Replace("\n", " ") + "\"";
         // A text made from a template the scene would hold: its values.
@@ -238,9 +273,12 @@ public class GameHost
             shows += " {" + string.Join(", ", source.Placeholders.Where(p => p.Text != null).Select(p => p.Key + "=" + p.Text)) + "}";
         if (button != null)
             shows += button.IsInteractable() ? " [button]" : " [button] [disabled]";
+        // A hint the game shows and hides: an object that holds nothing but its transform.
+        if (t.name.EndsWith("Tutorial") && t.gameObject.GetComponents<Component>().Length == 1)
+            shows += " [hint]";
         if (shows != "")
             lines.Add(new KeyValuePair<string, string>(path, shows));
         for (int i = 0; i < t.childCount; i++)
-            List(t.GetChild(i), path, texts, lines);
+            List(t.GetChild(i), path, lines);
     }
 }

@@ -86,8 +86,12 @@ public class BuildingJobsTests
         BuildBerryBush(session);
         SaveManager.Current.HoldTutorialComplete = SaveManager.Current.NewTechTutorialComplete = true;
         SaveManager.Current.AddPlayTime(20 * 60);
-        session.Run("wait 1");
+        Assert.Contains("+ " + Card + "/BuildingTapTutorial [hint]", session.Run("wait 1"));
         NoPayout();
+        // The next empty site shows what it builds and what it costs.
+        var screen = session.Run("screen");
+        Assert.Contains("WorldEarth/SiteWorkplace2/BuildHud/BuildTitle {Title=FISHING HUT}", screen);
+        Assert.Contains("WorldEarth/SiteWorkplace2/BuildHud/BuildCost {Amount=75, Currency=<sprite=1>}", screen);
 
         session.Run("tap WorldEarth/SiteWorkplace1");
 

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 using static GameSession;
 
@@ -34,12 +33,6 @@ public class CoreJobsTests
     static void BushTimerAtZero()
     {
         Incremental.Buildings[0].SecondsSinceLastGeneration = 0;
-    }
-
-    static void Send<T>(Action<T> send)
-    {
-        foreach (var handler in UnityEngine.Object.FindObjectOfType<WorldInput>().gameObject.GetComponents<T>())
-            send(handler);
     }
 
     [Fact]
@@ -145,32 +138,26 @@ public class CoreJobsTests
         var camera = Game.Instance.WorldCamera;
         var start = camera.Scroll.Offset;
 
-        session.Run("drag 500 900 700 900");
+        var shown = session.Run("drag 500 900 700 900");
         // The yaw follows the finger and glides on; a level drag keeps the pitch.
         var dragged = camera.Scroll.Offset;
         Assert.True(dragged.x >= start.x + 200 * camera.DragSpeed.x);
-        session.Run("wait 3");
+        Assert.Contains("+ WorldCamera {Yaw=" + Mathf.RoundToInt(dragged.x) + ", Pitch=25, Distance=124}", shown);
+        shown = session.Run("wait 3");
         var glided = camera.Scroll.Offset;
         Assert.True(glided.x > dragged.x);
         Assert.Equal(start.y, glided.y);
+        Assert.Contains("+ WorldCamera {Yaw=" + Mathf.RoundToInt(glided.x) + ", Pitch=25, Distance=124}", shown);
 
-        var distance = camera.Distance + 10 * camera.WheelSpeed.y;
-        Send<IScrollHandler>(h => h.OnScroll(new PointerEventData { scrollDelta = new Vector2(0, 10) }));
-        session.Run("wait 0.1");
-        Assert.Equal(distance, camera.Distance);
+        Assert.Contains("Distance=114}", session.Run("scroll 10"));
+        Assert.Equal(124 + 10 * camera.WheelSpeed.y, camera.Distance);
         Assert.Equal(Mathf.Lerp(camera.FarFov, camera.CloseFov, 1 - camera.DistanceAlpha), camera.Camera.fieldOfView);
 
-        // Two fingers 200 px apart spread to 300: a 100 px pinch, the view does not turn.
-        var fingers = new[] { new Vector2(400, 900), new Vector2(600, 900) };
-        for (int i = 0; i < 2; i++)
-            Send<IBeginDragHandler>(h => h.OnBeginDrag(new PointerEventData { pointerId = i, position = fingers[i] }));
-        Send<IDragHandler>(h => h.OnDrag(new PointerEventData { pointerId = 1, position = new Vector2(700, 900), delta = new Vector2(100, 0) }));
-        Assert.Equal(distance + 100 * camera.PinchSpeed, camera.Distance);
-        // Spreading further stops at the closest zoom.
-        Send<IDragHandler>(h => h.OnDrag(new PointerEventData { pointerId = 1, position = new Vector2(1000, 900), delta = new Vector2(300, 0) }));
-        Assert.Equal(camera.MinDistance, camera.Distance);
-        for (int i = 1; i >= 0; i--)
-            Send<IEndDragHandler>(h => h.OnEndDrag(new PointerEventData { pointerId = i, position = fingers[i] }));
+        // Two fingers spread 100 px: the view does not turn. Closing them 300 px stops at the farthest zoom.
+        session.Run("pinch 100");
+        Assert.Equal(114 + 100 * camera.PinchSpeed, camera.Distance);
+        Assert.Contains("Distance=140}", session.Run("pinch -300"));
+        Assert.Equal(camera.MaxDistance, camera.Distance);
         session.Run("wait 1");
         Assert.Equal(glided.x, camera.Scroll.Offset.x, 1);
     }

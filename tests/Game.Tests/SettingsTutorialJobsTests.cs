@@ -203,17 +203,14 @@ public class SettingsTutorialJobsTests
         var session = new GameSession();
         SaveManager.Current.StartTutorialComplete = true;
         session.BuildBerryBush(100000);
-        Assert.True(Card.HoldTutorial.activeSelf);
-        session.Run("hold Canvas/BuildingStats/StatsTemplate(Clone)/ImproveButton 3");
-        Assert.False(Card.HoldTutorial.activeSelf);
+        Assert.Contains("Canvas/BuildingStats/StatsTemplate(Clone)/HoldTutorial [hint]", session.Run("screen"));
+        Assert.Contains("- Canvas/BuildingStats/StatsTemplate(Clone)/HoldTutorial [hint]", session.Run("hold Canvas/BuildingStats/StatsTemplate(Clone)/ImproveButton 3"));
 
         SaveManager.Current.NextGiftTime = DateTime.Now;
-        session.Run("wait 1");
-        Assert.True(Gui.Views.MainMenu.VisitShopForGiftTutorial.activeSelf);
+        Assert.Contains("+ Canvas/MainMenu/VisitShopForGiftTutorial [hint]", session.Run("wait 1"));
         session.Run("click Canvas/MainMenu/Shop/Button");
         session.Run("click Canvas/MainMenu/Shop/Button");
-        session.Run("wait 1");
-        Assert.False(Gui.Views.MainMenu.VisitShopForGiftTutorial.activeSelf);
+        Assert.Contains("- Canvas/MainMenu/VisitShopForGiftTutorial [hint]", session.Run("wait 1"));
 
         session.Run("wait 6");
         session.Restart();
@@ -231,27 +228,20 @@ public class SettingsTutorialJobsTests
         Game.Instance.Incremental.Unlock(Dinos.ByName("Rex").IncrementalUpgrade);
         Game.Instance.SaveIncremental();
         session.Restart();
-        var paleo = GameHost.Find("Canvas/TechList/AgeTemplate(Clone)").GetComponent<TechAgeItem>();
         Game.Instance.Incremental.IncrementAmount(new IncrementalAmount(IncrementalCurrency.Taps, 100000));
         Game.Instance.Incremental.IncrementAmount(Game.Instance.Incremental.GetPrice(Techs.ByName("Fire").IncrementalUpgrade));
-        session.Run("tap WorldEarth");
-        Assert.True(paleo.NewTechTutorial.activeSelf);
+        Assert.Contains("+ Canvas/TechList/AgeTemplate(Clone)/NewTechTutorial [hint]", session.Run("tap WorldEarth"));
         session.Run("click Canvas/TechList/AgeTemplate(Clone)/Toggle");
-        session.Run("click Canvas/TechList/AgeTemplate(Clone)/List/ItemTemplate(Clone)/Button");
-        session.Run("wait 1");
+        Assert.Contains("- Canvas/TechList/AgeTemplate(Clone)/NewTechTutorial [hint]", session.Run("click Canvas/TechList/AgeTemplate(Clone)/List/ItemTemplate(Clone)/Button"));
         Assert.True(SaveManager.Current.NewTechTutorialComplete);
-        Assert.False(paleo.NewTechTutorial.activeSelf);
 
         // The second dino's announcement points at the camera, until the camera is opened.
-        var hint = Gui.Views.TopBar.CameraTutorial;
+        const string hint = "Canvas/TopBar/CameraTutorial [hint]";
         session.Run("click Canvas/TopBar/DinoButton/Button");
-        session.Run("click Canvas/DinoList/BuyButton");
-        Assert.False(hint.activeSelf);
-        session.Run("click Canvas/DinoUnlock/OkButton");
-        Assert.True(hint.activeSelf);
+        Assert.DoesNotContain(hint, session.Run("click Canvas/DinoList/BuyButton"));
+        Assert.Contains("+ " + hint, session.Run("click Canvas/DinoUnlock/OkButton"));
         session.Run("click Canvas/TopBar/CameraButton");
-        session.Run("click Canvas/DinoCamera/CloseButton");
-        Assert.False(hint.activeSelf);
+        Assert.Contains("- " + hint, session.Run("click Canvas/DinoCamera/CloseButton"));
 
         session.Run("wait 6");
         session.Restart();
