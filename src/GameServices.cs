@@ -9,7 +9,7 @@ using Achievements;
 public static class GameServices
 {
     /// <summary>
-    /// Raised with a cloud save and its play time when one arrives; none arrives while signed out.
+    /// Raised with a cloud save and its play time when one arrives; none arrives here, as nothing raises it.
     /// </summary>
     public static Action<SaveGame, TimeSpan> OnNewSaveGame;
 

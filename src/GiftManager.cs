@@ -2,7 +2,7 @@ using System;
 
 /// <summary>
 /// Daily diamond gift. SaveGame.NextGiftTime is when the next one is due; DateTime.MinValue makes
-/// one due at once.
+/// one due at once, DateTime.MaxValue (a new save's) means none was ever scheduled.
 /// </summary>
 public static class GiftManager
 {
@@ -16,7 +16,7 @@ public static class GiftManager
     /// </summary>
     public static void Setup()
     {
-        if (SaveManager.Current.NextGiftTime == DateTime.MinValue)
+        if (SaveManager.Current.NextGiftTime == DateTime.MaxValue)
         {
             SaveManager.Current.NextGiftTime = DateTime.Now + Interval;
             SaveManager.Save();

@@ -29,7 +29,7 @@ public class SaveGame : IKeyBasedSerializable
 	public DateTime NextRateUsTime = DateTime.MaxValue;
 	public bool RateUsDisabled;
 	public DateTime LastAdTimwarp;
-	public DateTime NextGiftTime;
+	public DateTime NextGiftTime = DateTime.MaxValue;
 
 	public bool Music = true;
 	public bool SFX = true;

@@ -3,9 +3,6 @@ using UnityEngine;
 
 public static class Util
 {
-    // The engine gives no screen density here, so a typical phone's is assumed.
-    const float Dpi = 420;
-
     public static bool IsLowPerformanceDevice => false;
 
     /// <summary>
@@ -16,6 +13,6 @@ public static class Util
 
     public static float DeviceDiagonalSizeInInches()
     {
-        return (float)Math.Sqrt((double)Screen.width * Screen.width + (double)Screen.height * Screen.height) / Dpi;
+        return (float)Math.Sqrt((double)Screen.width * Screen.width + (double)Screen.height * Screen.height) / Screen.dpi;
     }
 }

@@ -93,6 +93,12 @@ public class CoreJobsTests
         SaveManager.OnSaveError -= onError;
         Assert.Equal(2, errors);
         Assert.False(Gui.Views.Warning.Visible);
+
+        // A file in the data folder's place: the game still starts, and warns once.
+        session = new GameSession(Path.GetTempFileName());
+        Assert.Contains("Canvas/Warning/Text \"" + I2.Loc.ScriptLocalization.SaveErrorMessage + "\"", session.Run("screen"));
+        session.Run("click Canvas/Warning/OkButton");
+        Assert.DoesNotContain("Canvas/Warning", session.Run("wait 6"));
     }
 
     [Fact]

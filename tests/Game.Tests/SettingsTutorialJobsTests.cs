@@ -65,8 +65,13 @@ public class SettingsTutorialJobsTests
         OpenSecretSettings(session);
         session.Run("click Canvas/SecretSettings/GetGiftButton");
         Assert.True(GiftManager.HasGiftAvailable);
-        SaveManager.Current = null; // read back from the file
+        // Still due after a restart: the shop offers it.
+        session.Restart();
         Assert.Equal(DateTime.MinValue, SaveManager.Current.NextGiftTime);
+        session.Run("click Canvas/MainMenu/Shop/Button");
+        Assert.True(Gui.Views.Shop.GiftSection.activeSelf);
+        session.Run("back");
+        OpenSecretSettings(session);
 
         // No save server here: the error is logged.
         var log = Log(log =>

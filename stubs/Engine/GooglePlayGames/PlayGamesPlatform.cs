@@ -1,5 +1,5 @@
 // Stand-in for GooglePlayGames.PlayGamesPlatform (Google Play Games plugin, not available here):
-// never signed in.
+// signed in only through Social's stand-in, and SignOut signs out of it.
 using UnityEngine;
 
 namespace GooglePlayGames
@@ -16,6 +16,7 @@ namespace GooglePlayGames
         public void SignOut()
         {
             Debug.Log("PlayGamesPlatform: SignOut");
+            Social.SignedIn = false;
         }
     }
 }

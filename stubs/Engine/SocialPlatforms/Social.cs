@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public static class Social
     {
-        // Stand-in only: set by a test's own call.
+        // Stand-in only: set by a test's own call, cleared by PlayGamesPlatform.SignOut.
         public static bool SignedIn;
 
         sealed class LocalUser : ILocalUser
@@ -34,7 +34,7 @@ namespace UnityEngine
 
         public static void ShowAchievementsUI()
         {
-            Debug.Log("Social: ShowAchievementsUI (not signed in)");
+            Debug.Log("Social: ShowAchievementsUI");
         }
     }
 }

@@ -35,7 +35,7 @@ namespace UnityEngine
             get { return "com.dinos.idle"; }
         }
 
-        // GAME_DATA_DIR, else a folder under the user's home.
+        // GAME_DATA_DIR, else a folder under the user's home; made if it can be, as Unity's never throws.
         public static string persistentDataPath
         {
             get
@@ -43,7 +43,8 @@ namespace UnityEngine
                 string path = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
                 if (string.IsNullOrEmpty(path))
                     path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "dino-game");
-                Directory.CreateDirectory(path);
+                try { Directory.CreateDirectory(path); }
+                catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) { }
                 return path;
             }
         }

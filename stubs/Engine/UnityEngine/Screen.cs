@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Screen (Unity engine, not available here): a 1080x1920 portrait phone.
+// Stand-in for UnityEngine.Screen (Unity engine, not available here): a 1080x1920 portrait phone at 420 dpi.
 namespace UnityEngine
 {
     public static class Screen
@@ -11,6 +11,11 @@ namespace UnityEngine
         public static int height
         {
             get { return 1920; }
+        }
+
+        public static float dpi
+        {
+            get { return 420; }
         }
 
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
