@@ -95,6 +95,8 @@ public class BuildingJobsTests
         Assert.Equal(1, MissionsManager.Inst.GetBuildingTaps("Workplace1"));
         Assert.Equal(0.2 + 1 / 30d, Incremental.Buildings[0].SecondsSinceLastGeneration, 4);
         Assert.True(SaveManager.Current.TapBuildingTutorialComplete);
+        // The hint leaves with its exit timeline.
+        Assert.Contains("- " + Card + "/BuildingTapTutorial [hint]", session.Run("wait 1"));
     }
 
     [Fact]

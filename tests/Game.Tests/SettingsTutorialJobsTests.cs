@@ -207,7 +207,7 @@ public class SettingsTutorialJobsTests
     }
 
     [Fact]
-    public void HoldTapAndVisitShopHintsShowOnceAndAreSavedAsDone()
+    public void HoldAndVisitShopHintsShowOnceAndAreSavedAsDone()
     {
         var session = new GameSession();
         SaveManager.Current.StartTutorialComplete = true;
@@ -215,14 +215,6 @@ public class SettingsTutorialJobsTests
         Assert.Contains("Canvas/BuildingStats/StatsTemplate(Clone)/HoldTutorial [hint]", session.Run("screen"));
         Assert.Contains("- Canvas/BuildingStats/StatsTemplate(Clone)/HoldTutorial [hint]", session.Run("hold Canvas/BuildingStats/StatsTemplate(Clone)/ImproveButton 3"));
 
-        // After the tech hint and twenty minutes of play, the tap hint shows until the bush is tapped.
-        SaveManager.Current.NewTechTutorialComplete = true;
-        SaveManager.Current.AddPlayTime(20 * 60);
-        session.Run("wait 1");
-        Assert.True(Card.BuildingTapTutorial.activeSelf);
-        session.Run("tap WorldEarth/SiteWorkplace1");
-        session.Run("wait 1");
-        Assert.False(Card.BuildingTapTutorial.activeSelf);
 
         SaveManager.Current.NextGiftTime = DateTime.Now;
         Assert.Contains("+ Canvas/MainMenu/VisitShopForGiftTutorial [hint]", session.Run("wait 1"));
@@ -232,9 +224,9 @@ public class SettingsTutorialJobsTests
 
         session.Run("wait 6");
         session.Restart();
-        Assert.True(SaveManager.Current.HoldTutorialComplete && SaveManager.Current.TapBuildingTutorialComplete && SaveManager.Current.VisitShopForGiftTutorialComplete);
+        Assert.True(SaveManager.Current.HoldTutorialComplete && SaveManager.Current.VisitShopForGiftTutorialComplete);
         session.Run("wait 1");
-        Assert.False(Card.HoldTutorial.activeSelf || Card.BuildingTapTutorial.activeSelf);
+        Assert.False(Card.HoldTutorial.activeSelf);
         Assert.False(Gui.Views.MainMenu.VisitShopForGiftTutorial.activeSelf);
     }
 
