@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Purchasing;
 
@@ -24,9 +25,10 @@ public class AppsFlyerIntegration : MonoBehaviour
     {
         Dictionary<string, string> eventValue = new Dictionary<string, string>();
         eventValue.Add("af_content_id", args.purchasedProduct.definition.id);
-        // Revenue is sent as the localized price in text, in the currency given under af_currency,
-        // and quantity is always 1.
-        eventValue.Add("af_revenue", args.purchasedProduct.metadata.localizedPrice.ToString());
+        // Revenue is sent as the localized price in invariant text (a dot before the decimals,
+        // whatever the device's culture), in the currency given under af_currency, and quantity is
+        // always 1.
+        eventValue.Add("af_revenue", args.purchasedProduct.metadata.localizedPrice.ToString(CultureInfo.InvariantCulture));
         eventValue.Add("af_currency", args.purchasedProduct.metadata.isoCurrencyCode);
         eventValue.Add("af_quantity", "1");
         AppsFlyer.trackRichEvent("af_purchase", eventValue);

@@ -56,7 +56,7 @@ public class BuildingHUDPanel : Panel
                 huds.Add(hudObj.GetComponent<BuildingHUDStats>());
 
                 // A trade card is added only between consecutive sites that both have buildings;
-                // lastSite advances even over empty sites.
+                // an empty site clears lastSite.
                 if (lastSite != null && Game.Instance.Incremental.UseBartering)
                 {
                     GameObject exchangeObj = Instantiate(ExchangeTemplate.gameObject, ExchangeTemplate.transform.position, ExchangeTemplate.transform.rotation, ExchangeTemplate.transform.parent);
@@ -67,7 +67,7 @@ public class BuildingHUDPanel : Panel
                     exchanges.Add(exchangeObj.GetComponent<BuildingHUDExchange>());
                 }
             }
-            lastSite = site;
+            lastSite = building != null ? site : null;
         }
     }
 

@@ -47,17 +47,18 @@ public class BuildingSite : MonoBehaviour
         // prefab asset that name is normally empty.
         building.name = prefab.scene.name;
 
+        if (BuildingBehaviour != null)
+        {
+            // The stats pivot of the old building is reparented onto this site below, so the old
+            // building's own cleanup would not remove it. This runs before Content is cleared,
+            // which destroys the old building.
+            Destroy(BuildingBehaviour.StatsPivot.gameObject);
+        }
+
         // DestroyImmediate is needed here because a deferred Destroy would leave childCount
         // unchanged and this loop would never end.
         while (Content.childCount > 0)
             DestroyImmediate(Content.GetChild(0).gameObject);
-
-        if (BuildingBehaviour != null)
-        {
-            // The stats pivot of the old building is reparented onto this site below, so the old
-            // building's own cleanup would not remove it.
-            Destroy(BuildingBehaviour.StatsPivot.gameObject);
-        }
 
         BuildingBehaviour = building.GetComponent<BuildingBehaviour>();
         BuildingBehaviour.Setup(this, Game.Instance.Incremental.GetBuildingOfType(BuildingTypes.ByName(BuildingType)));

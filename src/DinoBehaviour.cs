@@ -160,7 +160,7 @@ public class DinoBehaviour : MonoBehaviour
 			// before the next leg.
 			yield return new WaitForSeconds(Random.Range(MinIdleTime, MaxIdleTime));
 
-			while(!Animator.GetCurrentAnimatorStateInfo(0).IsName("idle"))
+			while(Animator && !Animator.GetCurrentAnimatorStateInfo(0).IsName("idle"))
 			{
 				yield return null;
 			}

@@ -113,7 +113,7 @@ public class EventRecorder {
 
 	public static void Deserialize(string filePath)
 	{
-		StreamReader sr = File.OpenText(filePath);
+		using StreamReader sr = File.OpenText(filePath);
 		string s = sr.ReadLine();
 		// Loading replaces all recorded events rather than appending.
 		Recorder.events = new List<Event>();

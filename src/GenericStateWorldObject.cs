@@ -105,6 +105,16 @@ public class GenericStateWorldObject : MonoBehaviour
         UpdateState();
     }
 
+    // The incremental state outlives this object, so its handlers go with it.
+    void OnDestroy()
+    {
+        if (Game.HasInstance())
+        {
+            Game.Instance.Incremental.OnChange -= UpdateState;
+            Game.Instance.Incremental.OnUnlock -= OnUnlock;
+        }
+    }
+
     public void UpdateState()
     {
         // During the buy animation the state is frozen so the panel and content are not toggled

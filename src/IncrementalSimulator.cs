@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 
 using UnityEngine;
 
@@ -99,10 +100,10 @@ public class IncrementalSimulator
             var states = new List<State>();
             int sessions = 0;
             
-            // Reset hours are passed to FromDays, so each value counts as days from the current
-            // total time. Past the last reset, the run goes on until the overall Duration.
+            // Each reset value counts as hours from the current total time. Past the last reset, the
+            // run goes on until the overall Duration.
             if (settings.useResetTime && reset < settings.resetHours.Length)
-                nextTime = totalTime + TimeSpan.FromDays(settings.resetHours[reset]);
+                nextTime = totalTime + TimeSpan.FromHours(settings.resetHours[reset]);
             else
                 nextTime = settings.Duration;
             
@@ -258,6 +259,7 @@ public class IncrementalSimulator
 
         }
 
+        File.WriteAllText(Path.Combine(Application.persistentDataPath, name + ".csv"), csv);
         Debug.Log("Simulation " + name + " complete in " + (DateTime.Now - saveStart));
         Debug.Log("<color=#ffff00>############ END ############</color>");
     }
@@ -301,8 +303,8 @@ public class IncrementalSimulator
             }
 
             // A lower upgrade type wins even with a worse result, so type order ranks above
-            // currency per second; Result only breaks ties within the type order as it stands.
-            if (bestResult == null || result.Upgrade.Type < bestResult.Upgrade.Type || result.Result > bestResult.Result)
+            // currency per second; Result only ranks upgrades of the same type.
+            if (bestResult == null || result.Upgrade.Type < bestResult.Upgrade.Type || (result.Upgrade.Type == bestResult.Upgrade.Type && result.Result > bestResult.Result))
             {
                 bestResult = result;
             }

@@ -316,9 +316,8 @@ public class IncrementalState : IKeyBasedSerializable
             }
         }
 
-        // This returns false even when all techs of the previous age are unlocked; only a null age
-        // yields true.
-        return false;
+        // Every tech of the previous age is unlocked.
+        return true;
     }
 
     /// <summary>
@@ -679,9 +678,10 @@ public class IncrementalState : IKeyBasedSerializable
 
         // Points are read before anything is cleared, because they depend on buildings and
         // multipliers that the reset removes.
-        DinoAnalytics.RegisterResetEvent((float)PrestigePointsGenerated.Value);
+        var pointsGenerated = PrestigePointsGenerated;
+        DinoAnalytics.RegisterResetEvent((float)pointsGenerated.Value);
 
-        PrestigePoints += PrestigePointsGenerated;
+        PrestigePoints += pointsGenerated;
 
         DinoStates.Clear();
         Buildings.Clear();
@@ -700,9 +700,8 @@ public class IncrementalState : IKeyBasedSerializable
             OnChange();
         }
 
-        // This recomputes the multiplier after the reset, so the value recorded comes from the
-        // post-reset state rather than from the points just gained.
-        EventRecorder.AddPrestigeEvent(MultiplierForPrestigePoints(PrestigePointsGenerated));
+        // The multiplier of the points just gained, read before the reset.
+        EventRecorder.AddPrestigeEvent(MultiplierForPrestigePoints(pointsGenerated));
     }
 
     /// <summary>

@@ -12,12 +12,10 @@ public class MilestoneDef
             switch (Type)
             {
                 case MilestoneType.DinoCapacity:
-                    // Only DinoCapacity reads a saved counter; every other type reports 0, so
-                    // those milestones can only complete when Target is 0 or less.
-                    return SaveManager.Current.CurrentMilestoneCount;
-
                 default:
-                    return 0;
+                    // Every type reads the saved counter that ReportProgress adds to for the
+                    // current milestone.
+                    return SaveManager.Current.CurrentMilestoneCount;
             }
         }
     }

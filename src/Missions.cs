@@ -171,7 +171,13 @@ public class Mission
 
     public void ClaimReward()
     {
-        if (rewardType == Mission.RewardType.HardCurrency)
+        // The soft currency is taps, the base currency.
+        if (rewardType == Mission.RewardType.SoftCurrency)
+        {
+            Game.Instance.Incremental.IncrementAmount(new IncrementalAmount(IncrementalCurrency.Taps, rewardAmount));
+            Game.Instance.SaveIncremental();
+        }
+        else if (rewardType == Mission.RewardType.HardCurrency)
         {
             SaveManager.Current.HardCurrency += rewardAmount;
             SaveManager.Save();

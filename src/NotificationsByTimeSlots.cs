@@ -91,14 +91,11 @@ public class NotificationsByTimeSlots
                         continue;
                     }
 
-                    foreach (var techState in curState.TechStates)
+                    if (!curState.IsTechUnlocked(tech.Name))
                     {
-                        if (!techState.Unlocked)
-                        {
-                            var cost = curState.GetPrice(tech.IncrementalUpgrade);
-                            var index = (int)cost.Currency;
-                            upgradeCostSummary[index] = new IncrementalAmount(cost.Currency, upgradeCostSummary[index].Amount + cost.Amount);
-                        }
+                        var cost = curState.GetPrice(tech.IncrementalUpgrade);
+                        var index = (int)cost.Currency;
+                        upgradeCostSummary[index] = new IncrementalAmount(cost.Currency, upgradeCostSummary[index].Amount + cost.Amount);
                     }
                 }
 

@@ -8,11 +8,9 @@ public class OfflineRewardPanel : Panel
 {
     public Button OkButton;
 
-    /// <summary>
-    /// base.Start is not called here.
-    /// </summary>
     public override void Start()
     {
+        base.Start();
         OkButton.onClick.AddListener(Hide);
     }
 

@@ -41,8 +41,8 @@ public class PomeloScrollRect : ScrollRect
 
   IEnumerator SnapCoroutine()
   {
-    // Only rightward speed is waited out; a fast leftward fling snaps at once.
-    while (velocity.x > SnapVelocityThreshold)
+    // A fling either way is waited out until it slows under the threshold.
+    while (Mathf.Abs(velocity.x) > SnapVelocityThreshold)
     {
       yield return null;
     }

@@ -75,9 +75,9 @@ public class SphereGrid : MonoBehaviour
 		for(int i = 0; i < axises.Length; i++)
 		{
 			Vector3 axis = axises[i];
-			// A 45 degree cone picks the face; an edge direction takes the first matching axis in
-			// array order.
-			if(Vector3.Angle(position, axis) <= 45)
+			// The axis of the largest component picks the face; an edge direction takes the first
+			// matching axis in array order.
+			if(Vector3.Dot(position, axis) >= Mathf.Max(Mathf.Abs(position.x), Mathf.Max(Mathf.Abs(position.y), Mathf.Abs(position.z))))
 			{
 				// Dividing by the dot product projects onto the face plane, where the axis
 				// component equals 1.

@@ -57,8 +57,8 @@ public class StepsTutorial : MonoBehaviour
         else
             m_CurrentStep = 0;
 
-        PlayStep();
         Playing = true;
+        PlayStep();
     }
 
     public void Input()
@@ -128,7 +128,8 @@ public class StepsTutorial : MonoBehaviour
             // point. The int cast truncates the current value.
             m_LastTaps = (int)Game.Instance.Incremental.GetAmount(IncrementalCurrency.Taps).Amount.Value;
         }
-        else if (aStep.stepType == TutorialStep.StepType.WaitForImprovementLevel)
+        else if (aStep.stepType == TutorialStep.StepType.WaitForImprovementLevel
+            || aStep.stepType == TutorialStep.StepType.WaitForImprovementCost)
         {
             m_Building = Game.Instance.Incremental.GetBuildingOfType(ResourceList<BuildingType, BuildingTypes>.ByName(aStep.buildingName));
         }
@@ -154,10 +155,11 @@ public class StepsTutorial : MonoBehaviour
         m_CurrentStep++;
         if (m_CurrentStep < m_Steps.Length)
             PlayStep();
-        else if (onTutorialDone != null)
+        else
         {
             Playing = false;
-            onTutorialDone();
+            if (onTutorialDone != null)
+                onTutorialDone();
         }
     }
 
@@ -275,17 +277,17 @@ public class StepsTutorial : MonoBehaviour
         }
         else if (step.stepType == TutorialStep.StepType.WaitForImprovementCost)
         {
-            // This type is not listed in IsWait. It gets no frame skip, and PlayStep does not set
-            // m_Building for it, so that field keeps whatever an earlier step stored.
+            // Finishes once the building has reached the step's level, or the cost of reaching it is
+            // affordable. The building may not exist when the step starts, so the lookup repeats
+            // until it does.
             BuildingType buildingType = ResourceList<BuildingType, BuildingTypes>.ByName(step.buildingName);
 
             if (m_Building == null)
                 m_Building = Game.Instance.Incremental.GetBuildingOfType(buildingType);
 
-            if (m_Building.ImprovementLevel >= step.amount)
+            if (m_Building != null && m_Building.ImprovementLevel >= step.amount)
                 Next();
-
-            if (Game.Instance.Incremental.CanAfford(BuildingHUDStats.UpgradeCostToLevel(buildingType, 3)))
+            else if (Game.Instance.Incremental.CanAfford(BuildingHUDStats.UpgradeCostToLevel(buildingType, step.amount)))
                 Next();
         }
 
@@ -330,6 +332,7 @@ public class TutorialStep
                 || stepType == StepType.WaitForBuildingCost
                 || stepType == StepType.WaitForDinoCost
                 || stepType == StepType.WaitForImprovementLevel
+                || stepType == StepType.WaitForImprovementCost
                 || stepType == StepType.WaitForPanelVisible
                 || stepType == StepType.WaitForTotalDinos
                 || stepType == StepType.WaitInput

@@ -18,6 +18,7 @@ public class TopBarPanel : Panel {
     /// to decide when to animate the button in or out.
     /// </summary>
     private bool m_AdTimewarpVisible;
+    private Coroutine m_AdTimewarpLoopWait;
 
     /// <summary>
     /// Update the current state of the UI.
@@ -249,8 +250,11 @@ public class TopBarPanel : Panel {
                 TimelineAdTimewarpIn.Play();
                 // The coroutine runs on this panel, so it stops if the panel is deactivated before
                 // the intro ends.
-                StartCoroutine(PlayWhenTimelineIsDone(TimelineAdTimewarpIn, TimelineAdTimewarpLoop));
+                m_AdTimewarpLoopWait = StartCoroutine(PlayWhenTimelineIsDone(TimelineAdTimewarpIn, TimelineAdTimewarpLoop));
             } else {
+                // The loop waiting on the intro must not start on a button that is going out.
+                if (m_AdTimewarpLoopWait != null)
+                    StopCoroutine(m_AdTimewarpLoopWait);
                 TimelineAdTimewarpIn.Stop();
                 TimelineAdTimewarpOut.Play();
                 TimelineAdTimewarpLoop.Stop();

@@ -34,7 +34,7 @@ public class Ufo : MonoBehaviour
 		float arriveTime = 2.0f;
 		// A direction perpendicular to the arrival point in the xz swizzle, so the approach runs
 		// tangentially to the planet.
-		Vector3 startSpeed = new Vector3(-arrivePos.z, arrivePos.y, arrivePos.x).normalized * speed;
+		Vector3 startSpeed = new Vector3(-arrivePos.z, 0, arrivePos.x).normalized * speed;
 		// Starting speed * arriveTime back makes the saucer reach arrivePos at the entry speed.
 		Vector3 startPos = arrivePos + (-startSpeed) * arriveTime;
 		float startTime = Time.time;

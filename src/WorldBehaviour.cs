@@ -65,7 +65,12 @@ public class WorldBehaviour : MonoBehaviour
             genericStateWorldObjects = new GenericStateWorldObject[0];
         }
 
-        Setup();
+        // SetAudioSourceRange may have run Setup already; running it again would record the
+        // changed ranges as the defaults.
+        if (audioSourceDefaultMinMaxDistance == null)
+        {
+            Setup();
+        }
     }
 
     public AudioSource[] audioSources;

@@ -79,6 +79,18 @@ public class ProgressJobsTests
         Assert.True(Game.Instance.Incremental.GetAmount(IncrementalCurrency.Berries).Amount > berries);
         session.Run("click Canvas/Timewarp/OkButton");
 
+        // A soft currency reward gives its taps.
+        for (int i = 0; i < 20; i++)
+            session.Run("tap WorldEarth/SiteWorkplace1");
+        Assert.True(missions.PendingReward);
+        Assert.Equal("100 taps", menu.rewardContent.ActualText);
+        Gui.Views.TopBar.MissionsButton.Click();
+        NoPayout();
+        var taps = Game.Instance.Incremental.GetAmount(IncrementalCurrency.Taps).Amount;
+        session.Run("click Canvas/MissionsMenu/claimRewardButton");
+        Assert.InRange((Game.Instance.Incremental.GetAmount(IncrementalCurrency.Taps).Amount - taps).Value, 100, 101);
+        Assert.Equal(3, SaveManager.Current.MissionData.currentMission);
+
         // The last mission (an offline offer taken) is claimed, then the missions end quietly.
         SaveManager.Current.MissionData.currentMission = missions.missions.list.Length - 1;
         session.Run("pause");
@@ -146,6 +158,16 @@ public class ProgressJobsTests
 
         session.Run("resume");
         Assert.Empty(EtceteraAndroid.scheduledNotifications);
+
+        // Past the tutorial the tech list looks at every tech; with the goods for each tech of the
+        // age, the next age is forecast.
+        SaveManager.Current.StartTutorialComplete = true;
+        Game.Instance.SaveIncremental();
+        session.Restart();
+        foreach (var tech in new[] { "Fire", "Cloth" })
+            Game.Instance.Incremental.IncrementAmount(Game.Instance.Incremental.GetPrice(Techs.ByName(tech).IncrementalUpgrade));
+        session.Run("pause");
+        Assert.Contains(EtceteraAndroid.scheduledNotifications.Values, n => n.subtitle == Ages.ByName("Ancient").Notification);
     }
 
     [Fact]

@@ -173,6 +173,10 @@ public class SceneComponentsTests
         scroll.OnEndDrag(null);
         session.Run("wait 0.5");
         Assert.Equal(0.3f, scroll.horizontalNormalizedPosition);
+        // A fast fling to the left is waited out too.
+        scroll.velocity = new Vector2(-3, 0);
+        session.Run("wait 0.5");
+        Assert.Equal(0.3f, scroll.horizontalNormalizedPosition);
         // Slower now: the nearest page is 130 to the right.
         scroll.velocity = new Vector2(0.5f, 0);
         session.Run("wait 0.6");

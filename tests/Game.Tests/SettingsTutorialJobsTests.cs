@@ -104,6 +104,13 @@ public class SettingsTutorialJobsTests
         Assert.True(SaveManager.Current.StartTutorialComplete);
         Assert.Contains(Game.Instance.Incremental.Buildings, b => b.BuildingTypeName == "Workplace6");
         Assert.True(Game.Instance.Incremental.IsTechUnlocked("Fire"));
+
+        // A reset after 0.1 hours ends the first pass there, before its first 10 minute session.
+        foreach (var report in Directory.GetFiles(session.DataDir, "*.csv"))
+            File.Delete(report);
+        IncrementalSimulator.Simulate(new IncrementalSimulator.Settings { Multiplier = 8, Duration = TimeSpan.FromMinutes(6), useResetTime = true, resetHours = new[] { 0.1 } });
+        var rows = File.ReadAllLines(Directory.GetFiles(session.DataDir, "*.csv").Single()).Skip(1);
+        Assert.All(rows, row => Assert.InRange(double.Parse(row.Split(',')[0]), 0, 0.1));
     }
 
     [Fact]
@@ -148,7 +155,8 @@ public class SettingsTutorialJobsTests
         incremental.SaveRecording(file);
         var rows = File.ReadAllLines(file);
         var last = rows.TakeLast(26).Select(r => r.Substring(r.IndexOf(';') + 1)).ToArray();
-        Assert.Equal("2;Reset;;0;" + (float)incremental.MultiplierForPrestigePoints(incremental.PrestigePointsGenerated).Value, last[25]);
+        // The reset records the multiplier of the points it gave.
+        Assert.Equal("2;Reset;;0;" + (float)incremental.PrestigeMultiplier.Value, last[25]);
         Assert.Equal("1;Workplace1;;0;0", last[24]);
         Assert.All(last.Take(24), r => Assert.StartsWith("0;Workplace1;Workplace1;1;", r));
 

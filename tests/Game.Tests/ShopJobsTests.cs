@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -116,6 +117,12 @@ public class ShopJobsTests
             ufo = GameHost.Find("Ufo(Clone)");
         }
         Assert.NotNull(ufo);
+        // It comes in on a straight line that touches the sphere of its height.
+        var from = ufo.transform.position;
+        session.Run("wait 0.5");
+        var way = (ufo.transform.position - from).normalized;
+        var height = ufo.GetComponent<Ufo>().Height;
+        Assert.InRange(Vector3.Cross(from, way).magnitude, height - 0.001f, height + 0.001f);
         // Arrived above the planet.
         session.Run("wait 2");
         Assert.True(ufo.transform.position.magnitude > Game.Instance.World.Radius);
@@ -224,6 +231,7 @@ public class ShopJobsTests
         var log = new List<string>();
         Application.LogCallback record = (text, stack, type) => log.Add(text);
         Application.logMessageReceived += record;
+        var culture = CultureInfo.CurrentCulture;
         try
         {
             var session = new GameSession();
@@ -234,6 +242,8 @@ public class ShopJobsTests
             Assert.Contains("AppsFlyer: trackRichEvent ad_watched ad_provider=IronSource", log);
 
             StoreStandIn.Pays = true;
+            // A phone that writes a decimal comma still sends the revenue with a dot.
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             session.Run("click Canvas/MainMenu/Shop/Button");
             session.Run("click Canvas/Shop/MoreHardCurrency");
             session.Run("click Canvas/HardCurrencyStore/Small/Button");
@@ -245,6 +255,7 @@ public class ShopJobsTests
         finally
         {
             Application.logMessageReceived -= record;
+            CultureInfo.CurrentCulture = culture;
         }
     }
 }

@@ -75,6 +75,9 @@ public class TechDinoJobsTests
         session.Run("click " + Paleo + "/List/ItemTemplate(Clone)[1]/Button");
 
         Assert.Equal("Ancient", Incremental.LastUnlockedAge().Name);
+        // The newest unlocked age alone carries the icon.
+        Assert.False(GameHost.Find(Paleo).GetComponent<TechAgeItem>().ButtonIcon.activeSelf);
+        Assert.True(GameHost.Find(Ancient).GetComponent<TechAgeItem>().ButtonIcon.activeSelf);
         Assert.Equal(UnityEngine.Playables.PlayState.Playing, Game.Instance.World.AgeTransition.state);
         Assert.False(Gui.Views.TopBar.Visible);
         Assert.True(SaveManager.Current.HasAchieved(AchievementType.UnlockAncient));
@@ -120,6 +123,9 @@ public class TechDinoJobsTests
         session.Run("click Canvas/DinoUnlock/OkButton");
         session.Run("wait 11");
         Assert.NotEqual(at, spawned.transform.position);
+        // Each cell of the ground it walks, corners too, is found again from its centre.
+        var grid = Game.Instance.World.Grid;
+        Assert.All(grid.Cells, cell => Assert.Same(cell, grid.GetCell(grid.GetDirection(cell))));
 
         for (int i = 0; i < 30 && !Dinos.List.All(d => Incremental.FindDinoState(d.Name) != null); i++)
         {
