@@ -6,33 +6,33 @@ using Achievements;
 
 public class AdManager : SingletonMonoBehaviour<AdManager>
 {
-    AdProvider manager = new NullProvider();
+    AdProvider provider = new NullProvider();
 
     public event Action<string> onShowVideoSuccess;
 
     void Start()
     {
-        manager = new IronSourceProvider();
-        manager.Start();
+        provider = new IronSourceProvider();
+        provider.Start();
         // Unity ran OnEnable before Start, on the NullProvider, so the IronSource provider has to
         // be enabled here by hand.
-        manager.OnEnable();
+        provider.OnEnable();
     }
 
     void OnEnable()
     {
-        manager.OnEnable();
+        provider.OnEnable();
     }
     void OnDisable()
     {
-        manager.OnDisable();
+        provider.OnDisable();
     }
 
     public bool VRAvailable
     {
         get
         {
-            return manager.VRAvailable;
+            return provider.VRAvailable;
         }
     }
 
@@ -43,13 +43,13 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
         // Sound stays muted for the whole ad and is set back to 1 when the provider's routine
         // ends, whatever the volume was before.
         AudioListener.volume = 0;
-        IEnumerator subroutine = manager.ShowVideo();
+        IEnumerator subroutine = provider.ShowVideo();
         while (subroutine.MoveNext())
         {
             yield return subroutine.Current;
         }
         AudioListener.volume = 1;
-        if (this.manager.GotReward)
+        if (this.provider.GotReward)
         {
             if (onSuccess != null)
             {
@@ -72,11 +72,11 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
     {
         if (isPaused)
         {
-            manager.OnPause();
+            provider.OnPause();
         }
         else
         {
-            manager.OnResume();
+            provider.OnResume();
         }
     }
 }

@@ -18,16 +18,16 @@ public class BuildingHUDBase : GuiView
 
     public void Position(Vector3 point)
     {
-        Vector3 localPos = Game.Instance.WorldCamera.Camera.WorldToViewportPoint(point);
+        Vector3 viewportPos = Game.Instance.WorldCamera.Camera.WorldToViewportPoint(point);
         RectTransform parentRectTransform = Pivot.parent.GetComponent<RectTransform>();
         // Viewport coordinates run from 0 to 1, so they are scaled by the parent rect; 0.5 in a
         // parent 800 wide gives 400.
-        Pivot.anchoredPosition = new Vector2(localPos.x * parentRectTransform.rect.width, localPos.y * parentRectTransform.rect.height);
+        Pivot.anchoredPosition = new Vector2(viewportPos.x * parentRectTransform.rect.width, viewportPos.y * parentRectTransform.rect.height);
 
         Vector3 centerPoint = Game.Instance.WorldCamera.Camera.WorldToViewportPoint(Vector3.zero);
         // Worked example: center depth 20, point depth 10, ZOffset 0 and ScaleDistance 30 give
         // (20-10)/30 ≈ 0.33.
-        float scaleAlpha = Mathf.Clamp01((centerPoint.z - localPos.z + ZOffset) / ScaleDistance);
+        float scaleAlpha = Mathf.Clamp01((centerPoint.z - viewportPos.z + ZOffset) / ScaleDistance);
         if (scaleAlpha == 0) //culled
         {
             Content.SetActive(false);
@@ -37,9 +37,9 @@ public class BuildingHUDBase : GuiView
             Content.SetActive(true);
             float staticScale = Mathf.Lerp(MinScale, MaxScale, (scaleAlpha));
             // The card grows towards CloseUpScale as the camera's DistanceAlpha falls towards 0.
-            float closeUpAlpha = Mathf.Lerp(1, CloseUpScale, 1f - Game.Instance.WorldCamera.DistanceAlpha);
+            float closeUpScale = Mathf.Lerp(1, CloseUpScale, 1f - Game.Instance.WorldCamera.DistanceAlpha);
 
-            Pivot.localScale = Vector3.one * (staticScale * closeUpAlpha);
+            Pivot.localScale = Vector3.one * (staticScale * closeUpScale);
 
             if (CanvasGroup != null)
             {

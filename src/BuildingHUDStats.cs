@@ -292,10 +292,10 @@ public class BuildingHUDStats : BuildingHUDBase
 
     public void LevelUp()
     {
-        int level = Building.LevelIterations;
+        int levelIterations = Building.LevelIterations;
         Building.LevelUp();
         // The level-up scene opens only when LevelUp actually changed the iteration count.
-        if (level != Building.LevelIterations)
+        if (levelIterations != Building.LevelIterations)
         {
             Gui.Views.BuildingLevelUp.Push(BuildingBehaviour, Site);
         }

@@ -176,16 +176,15 @@ public class DinoBehaviour : MonoBehaviour
 
 	private bool Rotate()
 	{
-		// This value is an angle in degrees, not a dot product.
-		float dotProduct = Quaternion.Angle(transform.localRotation, targetRotation);
+		float angle = Quaternion.Angle(transform.localRotation, targetRotation);
 
 		// Under one degree counts as done, ending the turn loop.
-		if(dotProduct < 1)
+		if(angle < 1)
 			return false;
 
 		// Dividing by the angle makes the turn rate about AngleSpeed degrees per second regardless
 		// of remaining angle.
-		transform.localRotation = Quaternion.Slerp(transform.localRotation, targetRotation, AngleSpeed * Time.deltaTime / dotProduct);
+		transform.localRotation = Quaternion.Slerp(transform.localRotation, targetRotation, AngleSpeed * Time.deltaTime / angle);
 
 		return true;
 	}
@@ -252,9 +251,9 @@ public class DinoBehaviour : MonoBehaviour
 
 		if(clothes != null && clothes.Options[option] != null)
 			{
-			Animator option1animator = clothes.Options[option].GetComponent<Animator>();
-			option1animator.gameObject.SetActive(true);
-			if(option1animator != Animator)
+			Animator optionAnimator = clothes.Options[option].GetComponent<Animator>();
+			optionAnimator.gameObject.SetActive(true);
+			if(optionAnimator != Animator)
 				Animator.gameObject.SetActive(false);
 
 			RuntimeAnimatorController rac = Animator.runtimeAnimatorController;
@@ -266,13 +265,13 @@ public class DinoBehaviour : MonoBehaviour
 			// override.
 			AnimatorOverrideController aoc = new AnimatorOverrideController(rac);
 
-			AnimationOverride ao = option1animator.GetComponent<AnimationOverride>();
+			AnimationOverride ao = optionAnimator.GetComponent<AnimationOverride>();
 			if(ao)
 				aoc.ApplyOverrides(ao.OverridesDictionary);
 
-			option1animator.runtimeAnimatorController = aoc;
+			optionAnimator.runtimeAnimatorController = aoc;
 
-			Animator = option1animator;
+			Animator = optionAnimator;
 		}
 		else
 			Debug.LogError("No clothes found for " + age + " and " + world.World.Name);

@@ -247,8 +247,8 @@ public class Gui : SingletonMonoBehaviour<Gui>
         AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject currentActivity =
           unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-        AndroidJavaClass ContextWrapper = new AndroidJavaClass("android.content.Context");
-        AndroidJavaObject UI_MODE_SERVICE_VALUE = ContextWrapper.GetStatic<AndroidJavaObject>("UI_MODE_SERVICE");
+        AndroidJavaClass contextClass = new AndroidJavaClass("android.content.Context");
+        AndroidJavaObject UI_MODE_SERVICE_VALUE = contextClass.GetStatic<AndroidJavaObject>("UI_MODE_SERVICE");
         AndroidJavaObject uiModeManager =
           currentActivity.Call<AndroidJavaObject>("getSystemService", UI_MODE_SERVICE_VALUE);
         int currentModeType = uiModeManager.Call<int>("getCurrentModeType");

@@ -75,7 +75,7 @@ public class IncrementalSimulator
         var csv = "time,currency,currencyPerSecond,autoTapsPerSecond,tapsMultiplier,upgrade\n";
 
         Debug.Log("<color=#00ff00>############ START ############</color>");
-        var saveStart = DateTime.Now;
+        var startTime = DateTime.Now;
 
         var totalTime = TimeSpan.Zero;
         var sessionTime = TimeSpan.Zero;
@@ -186,21 +186,21 @@ public class IncrementalSimulator
             }
             
             HashSet<string> upgrades = new HashSet<string>();
-            int min = 0;
-            // min counts the purchases since the last session snapshot, and an invalid upgrade
-            // resets it to zero.
+            int sessionUpgrades = 0;
+            // sessionUpgrades counts the purchases since the last session snapshot, and an invalid
+            // upgrade resets it to zero.
             foreach (var state in states)
             {
                 string upgrade = string.Empty;
                 if (state.Upgrade.IsInvalid)
                 {
                     if (settings.debug)
-                     Debug.Log(state.Time + " **end** " + min + " upgrades ");
-                    min = 0;
+                     Debug.Log(state.Time + " **end** " + sessionUpgrades + " upgrades ");
+                    sessionUpgrades = 0;
                 }
                 else
                 {
-                    if (min == 0 && settings.debug)
+                    if (sessionUpgrades == 0 && settings.debug)
                         Debug.Log(state.Time + " **start** " + state.TotalCurrency);
                     upgrade = state.Upgrade.Type.ToString();
                     if (upgrade == IncrementalUpgradeType.Tech.ToString())
@@ -227,7 +227,7 @@ public class IncrementalSimulator
                 }
 
                 if(!state.Upgrade.IsInvalid)
-                min++; ;
+                sessionUpgrades++; ;
                 // Snapshots made from level-ups have no currency values, so this line needs those
                 // BigNum fields to work when left at their defaults.
                 csv += state.Time.TotalHours + "," + state.TotalCurrency.Value + "," + state.CurrencyPerSecond.Value + "," + state.AutoTapsPerSecond.Value + "," + state.TapsMultiplier.Value + "," + upgrade + "\n";
@@ -260,7 +260,7 @@ public class IncrementalSimulator
         }
 
         File.WriteAllText(Path.Combine(Application.persistentDataPath, name + ".csv"), csv);
-        Debug.Log("Simulation " + name + " complete in " + (DateTime.Now - saveStart));
+        Debug.Log("Simulation " + name + " complete in " + (DateTime.Now - startTime));
         Debug.Log("<color=#ffff00>############ END ############</color>");
     }
 

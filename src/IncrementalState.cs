@@ -719,23 +719,23 @@ public class IncrementalState : IKeyBasedSerializable
 
         bool change = false;
 
-        var adBoostEffectSeconds = Math.Min(seconds, adBoostSeconds);
-        if (adBoostEffectSeconds > 0)
+        var stepSeconds = Math.Min(seconds, adBoostSeconds);
+        if (stepSeconds > 0)
         {
             applyAdMultiplier = true;
             // Multipliers must be recomputed after the flag flips, because CurrentMultiplier reads
             // applyAdMultiplier and both TapsMultiplier and AutoTapsPerSecond are derived from it.
             UpdateMultipliers();
-            Step(adBoostEffectSeconds, ref change);
+            Step(stepSeconds, ref change);
         }
         
         // Negative adBoostSeconds count as zero here, so the whole span runs unboosted.
-        adBoostEffectSeconds = seconds - Math.Max(adBoostSeconds, 0);
-        if (adBoostEffectSeconds > 0)
+        stepSeconds = seconds - Math.Max(adBoostSeconds, 0);
+        if (stepSeconds > 0)
         {
             applyAdMultiplier = false;
             UpdateMultipliers();
-            Step(adBoostEffectSeconds, ref change);
+            Step(stepSeconds, ref change);
         }
 
         // OnChange fires once per Update even when both phases produced income.
@@ -766,10 +766,10 @@ public class IncrementalState : IKeyBasedSerializable
         // Recompute multiplier-dependent values
         for (int j = 0; j < this.DinoStates.Count; j++)
         {
-            DinoState dinoState2 = this.DinoStates[j];
-            for (int k = 0; k < dinoState2.Multipliers.Length; k++)
+            DinoState dinoState = this.DinoStates[j];
+            for (int k = 0; k < dinoState.Multipliers.Length; k++)
             {
-                ApplyMultiplier(dinoState2.Multipliers[k], ref autoTapsPerSecondMultiplier);
+                ApplyMultiplier(dinoState.Multipliers[k], ref autoTapsPerSecondMultiplier);
             }
         }
 

@@ -78,9 +78,9 @@ public class MainMenuPanel : Panel
 
             // Boost is offered only when the boost expired, a rewarded video is available and the
             // start tutorial is done.
-            var state = time == TimeSpan.Zero && AdManager.Instance.VRAvailable && SaveManager.Current.StartTutorialComplete;
+            var offerBoost = time == TimeSpan.Zero && AdManager.Instance.VRAvailable && SaveManager.Current.StartTutorialComplete;
 
-            if (state && AdBoostTimeline.state != PlayState.Playing)
+            if (offerBoost && AdBoostTimeline.state != PlayState.Playing)
             {                
                 if (AdBoostGlow)
                 {
@@ -89,7 +89,7 @@ public class MainMenuPanel : Panel
 
                 AdBoostTimeline.Play();
             }
-            else if (!state)
+            else if (!offerBoost)
             {                
                 // A nonzero time means the timeline is paused mid-way, so it is stopped to reset
                 // it.

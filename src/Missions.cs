@@ -249,19 +249,19 @@ public class MissionsManager : MonoBehaviour
             var missionEventKeys = new MissionKey[missionEvents.Keys.Count];
             var missionAmountKeys = new MissionKey[missionAmounts.Keys.Count];
 
-            var missionEvent = new List<MissionData.MissionType>(missionEvents.Keys);
-            var missionAmount = new List<MissionData.MissionType>(missionAmounts.Keys);
+            var missionEventTypes = new List<MissionData.MissionType>(missionEvents.Keys);
+            var missionAmountTypes = new List<MissionData.MissionType>(missionAmounts.Keys);
 
             for (int i = 0; i < missionEventKeys.Length; ++i)
             {
-                var key = new MissionKey { key = missionEvent[i] };
+                var key = new MissionKey { key = missionEventTypes[i] };
                 missionEventKeys[i] = key;
                 serializer.AddBool("MissionEvent" + key.key.ToString(), missionEvents[key.key]);
             }
 
             for (int i = 0; i < missionAmountKeys.Length; ++i)
             {
-                var key = new MissionKey { key = missionAmount[i] };
+                var key = new MissionKey { key = missionAmountTypes[i] };
                 missionAmountKeys[i] = key;
                 serializer.AddInt("MissionAmount" + key.key.ToString(), missionAmounts[key.key]);
             }
@@ -292,8 +292,8 @@ public class MissionsManager : MonoBehaviour
 
             for (int i = 0; i < missionAmountKeys.Length; ++i)
             {
-                var missionAmoutKey = missionAmountKeys[i];
-                missionAmounts.Add(missionAmoutKey.key, deserializer.ReadInt("MissionAmount" + missionAmoutKey.key.ToString(), 0));
+                var missionAmountKey = missionAmountKeys[i];
+                missionAmounts.Add(missionAmountKey.key, deserializer.ReadInt("MissionAmount" + missionAmountKey.key.ToString(), 0));
             }
 
             // Old saves without building data get an empty list instead of null.

@@ -130,8 +130,8 @@ public class NotificationsByTimeSlots
             }
 
             // We havent yet unlocked a new building, nor new age
-            int laterUnlockBuildingIndex = 7;
-            int laterUnlockMoonBuildingIndex = 11;
+            int moonBuildingIndex = 7;
+            int marsBuildingIndex = 11;
 
             // Buildings are checked from last to first, so the highest unlockable one gets the
             // notice and at most one per slot.
@@ -151,12 +151,12 @@ public class NotificationsByTimeSlots
                 {
                     // Buildings from index 7 need the Moon and from index 11 also Mars before they
                     // can be suggested.
-                    if (b >= laterUnlockBuildingIndex && !curState.MoonAvailable)
+                    if (b >= moonBuildingIndex && !curState.MoonAvailable)
                     {
                         continue;
                     }
 
-                    if (b >= laterUnlockMoonBuildingIndex && !curState.MarsAvailable)
+                    if (b >= marsBuildingIndex && !curState.MarsAvailable)
                     {
                         continue;
                     }

@@ -33,14 +33,14 @@ public class ShopPanel : Panel
 
         foreach (var item in ShopItems.List)
         {
-            var go = Instantiate(
+            var panelItem = Instantiate(
                 ItemTemplate.gameObject,
                 ItemTemplate.transform.position,
                 ItemTemplate.transform.rotation,
                 ItemTemplate.transform.parent)
             .GetComponent<ShopPanelItem>();
-            go.gameObject.SetActive(true);
-            go.Setup(item);
+            panelItem.gameObject.SetActive(true);
+            panelItem.Setup(item);
         }
 
         StarterPackDescription.SetInteger("Diamonds", IAPs.StarterPack.HardCurrency);

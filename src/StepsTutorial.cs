@@ -110,9 +110,9 @@ public class StepsTutorial : MonoBehaviour
             // Tops Taps up to exactly the cost of upgrading the building to level amount. For
             // example, a cost of 500 with 320 owned gifts 180, while owning 600 gifts nothing.
             IncrementalAmount upgradeCost = BuildingHUDStats.UpgradeCostToLevel(ResourceList<BuildingType, BuildingTypes>.ByName(aStep.buildingName), aStep.amount);
-            double ownedCost = upgradeCost.Amount.Value;
+            double cost = upgradeCost.Amount.Value;
             IncrementalAmount tapsHas = Game.Instance.Incremental.GetAmount(IncrementalCurrency.Taps);
-            double giftAmount = ownedCost - tapsHas.Amount.Value;
+            double giftAmount = cost - tapsHas.Amount.Value;
 
             if (giftAmount > 0)
             {

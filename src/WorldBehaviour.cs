@@ -139,16 +139,16 @@ public class WorldBehaviour : MonoBehaviour
 
     public DinoBehaviour SpawnDino(GameObject prefab, Vector3 pos)
     {
-        GameObject obj = Instantiate(prefab);
-        obj.transform.parent = DinoParent;
+        GameObject dinoObject = Instantiate(prefab);
+        dinoObject.transform.parent = DinoParent;
 
-        DinoBehaviour comp = obj.GetComponent<DinoBehaviour>();
-        comp.SpherePosition = pos;
-        comp.Activate(this);
+        DinoBehaviour dino = dinoObject.GetComponent<DinoBehaviour>();
+        dino.SpherePosition = pos;
+        dino.Activate(this);
 
-        Dinos.Add(comp);
+        Dinos.Add(dino);
 
-        return comp;
+        return dino;
     }
 
     public void Tap(Vector3 point)
@@ -266,11 +266,11 @@ public class WorldBehaviour : MonoBehaviour
 
         for (int i = 0; i < BuildingSites.Length; ++i)
         {
-            var building = BuildingSites[i];
+            var buildingSite = BuildingSites[i];
 
-            if (building.BuildingBehaviour)
+            if (buildingSite.BuildingBehaviour)
             {
-                building.BuildingBehaviour.ResetAudioSourceRange();
+                buildingSite.BuildingBehaviour.ResetAudioSourceRange();
             }
         }
 
@@ -302,11 +302,11 @@ public class WorldBehaviour : MonoBehaviour
 
         for (int i = 0; i < BuildingSites.Length; ++i)
         {
-            var building = BuildingSites[i];
+            var buildingSite = BuildingSites[i];
 
-            if (building.BuildingBehaviour)
+            if (buildingSite.BuildingBehaviour)
             {
-                building.BuildingBehaviour.SetAudioSourceRange(min, max);
+                buildingSite.BuildingBehaviour.SetAudioSourceRange(min, max);
             }
         }
 

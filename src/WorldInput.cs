@@ -69,9 +69,9 @@ public class WorldInput : GuiView, IPointerClickHandler, IDragHandler, IScrollHa
                 {
                     var p = pointers[ i ];
                     // 1 - i is valid only because exactly two pointers are tracked.
-                    var o = pointers[ 1 - i ];
+                    var other = pointers[ 1 - i ];
 
-                    var delta = Vector3.Distance( p.Position + eventData.delta, o.Position ) - Vector3.Distance( p.Position, o.Position );
+                    var delta = Vector3.Distance( p.Position + eventData.delta, other.Position ) - Vector3.Distance( p.Position, other.Position );
 
                     Game.Instance.WorldInputHandler.Pinch( delta );
 
@@ -143,10 +143,10 @@ public class WorldInput : GuiView, IPointerClickHandler, IDragHandler, IScrollHa
             }
             else if ( layer == Layer.Building )
             {
-                var be = hitInfo.collider.GetComponentInParent<BuildingBehaviour>();
+                var buildingBehaviour = hitInfo.collider.GetComponentInParent<BuildingBehaviour>();
 
                 // This logs and carries on, so a BuildingSite still gets its tap.
-                if ( be == null )
+                if ( buildingBehaviour == null )
                 {
                     Debug.LogError( "Building game object without BuildingBehaviour. Name " + hitInfo.collider.name );
                 }
@@ -158,27 +158,27 @@ public class WorldInput : GuiView, IPointerClickHandler, IDragHandler, IScrollHa
                     site.PlayTap();
                 }
 
-                if ( be )
+                if ( buildingBehaviour )
                 {
-                    be.TapBuilding();
+                    buildingBehaviour.TapBuilding();
 
-                    be.Building.Tap();
+                    buildingBehaviour.Building.Tap();
 
-                    Gui.Views.BuildingStats.GetBuildingHud( be.Building ).Tap();
+                    Gui.Views.BuildingStats.GetBuildingHud( buildingBehaviour.Building ).Tap();
                 }
             }
             else if(layer == Layer.Ovni)
             {
                 // Unlike buildings, this looks only on the collider's own object, not its parents.
-                var o = hitInfo.collider.GetComponent<Ufo>();
+                var ufo = hitInfo.collider.GetComponent<Ufo>();
 
-                if(o == null)
+                if(ufo == null)
                 {
                     Debug.LogError( "GameObject on Ovni layer without Ovni component" );
                 }
                 else
                 {
-                    o.Hit();
+                    ufo.Hit();
                 }
             }
         }
