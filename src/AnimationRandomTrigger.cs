@@ -28,8 +28,7 @@ public class AnimationRandomTrigger : MonoBehaviour
         while (true)
         {
             // The float Range can return either end, so the defaults give waits of 4 to 6 seconds.
-            float time = UnityEngine.Random.Range(this.MinTime, this.MaxTime);
-            yield return new WaitForSeconds(time);
+            yield return new WaitForSeconds(UnityEngine.Random.Range(this.MinTime, this.MaxTime));
             for (int i = 0; i < this.Animators.Length; i++)
             {
                 Animators[i].SetTrigger(this.Trigger);

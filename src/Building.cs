@@ -64,7 +64,7 @@ public class Building: IKeyBasedSerializable
         {
             // The period grows geometrically with each level iteration. With a multiplier of 2, a
             // base of 10 and 3 iterations, it is 80.
-            return this.BuildingType.GenerationPeriod * Math.Pow(GameVars.LevelUpIterationTimeMultiplier, (double)this.LevelIterations);
+            return this.BuildingType.GenerationPeriod * Math.Pow(GameVars.LevelUpIterationTimeMultiplier, this.LevelIterations);
         }
     }
     
@@ -98,7 +98,7 @@ public class Building: IKeyBasedSerializable
         {
             // This is the fraction within the current block. For example, 60 % 25 = 10 gives 0.4.
             // It is 0 exactly at a multiple.
-            return Mathf.Min((float)(this.ImprovementLevel % GameVars.LevelUpIteration) / (float)GameVars.LevelUpIteration, 1f);
+            return Mathf.Min((float)(this.ImprovementLevel % GameVars.LevelUpIteration) / GameVars.LevelUpIteration, 1f);
         }
     }
     

@@ -27,8 +27,7 @@ public class BuildingCreatePanel : BuildingLevelUpPanel
     public void Push(GenericStateBehaviour aGenericState, GenericStateWorldObject worldObject, Action aCallback)
     {
         Push();
-        Camera charCam = aGenericState.GetComponentInChildren<Camera>(true);
-        Game.Instance.WorldCamera.CustomFollow = charCam;
+        Game.Instance.WorldCamera.CustomFollow = aGenericState.GetComponentInChildren<Camera>(true);
         Game.Instance.WorldCamera.AudioListener.transform.localPosition = Vector3.back * 100;
 
         StartCoroutine(BuildGenericCoroutine(aGenericState));

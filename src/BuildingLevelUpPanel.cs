@@ -51,8 +51,7 @@ public class BuildingLevelUpPanel : Panel
         Push();
         this.buildingBehaviour = buildingBehaviour;
         this.site = site;
-        Camera charCam = buildingBehaviour.GetComponentInChildren<Camera>();
-        Game.Instance.WorldCamera.CustomFollow = charCam;
+        Game.Instance.WorldCamera.CustomFollow = buildingBehaviour.GetComponentInChildren<Camera>();
         Game.Instance.WorldCamera.AudioListener.transform.localPosition = Vector3.back * 100;
         // The enumerators are stored so the background tap and Hide can stop them.
         StartCoroutine(changeBuildingCoroutine = ChangeBuildingCoroutine());

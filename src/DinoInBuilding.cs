@@ -65,8 +65,7 @@ public class DinoInBuilding : MonoBehaviour
 			if(clothes != null)
 			{
 				// Creatures in buildings always use the first option, not a random one.
-				GameObject option = clothes.Options[0];
-				SwapCharacter(option, gameObject);
+				SwapCharacter(clothes.Options[0], gameObject);
 			}
 		}
 	}

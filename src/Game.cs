@@ -562,8 +562,7 @@ public class Game : SingletonMonoBehaviour<Game>
 
         // The transition timeline is rebound each time so its source and target tracks show the
         // housing of the previous and the new age.
-        var outputs = World.AgeTransition.playableAsset.outputs;
-        foreach (var output in outputs)
+        foreach (var output in World.AgeTransition.playableAsset.outputs)
         {
             if (output.streamName == "BuildingSource")
             {
@@ -826,8 +825,7 @@ public class Game : SingletonMonoBehaviour<Game>
     private void OnApplicationQuit()
     {
         // Every timeline object is deactivated on quit.
-        PlayableDirector[] timelines = FindObjectsOfType<PlayableDirector>();
-        foreach (var timeline in timelines)
+        foreach (var timeline in FindObjectsOfType<PlayableDirector>())
         {
             timeline.gameObject.SetActive(false);
         }
@@ -897,13 +895,11 @@ public class Game : SingletonMonoBehaviour<Game>
             diff[i] = new IncrementalAmount(diff[i].Currency, diffAmount);
         }
 
-        var progress = new OfflineProgress
+        return new OfflineProgress
         {
             TimeSpan = timeSpan,
             Diff = diff,
         };
-
-        return progress;
     }
 
     private IEnumerator ShowOfflineOffer(OfflineProgress progress)

@@ -124,8 +124,7 @@ public class GenericStateWorldObject : MonoBehaviour
             return;
         }
 
-        bool isAvailable = GenericStateRef.Resource.IsAvailable(Game.Instance.Incremental);
-        if (isAvailable)
+        if (GenericStateRef.Resource.IsAvailable(Game.Instance.Incremental))
         {
             // While a resource is available, its content appears only once it is unlocked and the
             // buy panel appears only until then.

@@ -227,7 +227,7 @@ public class IncrementalSimulator
                 }
 
                 if(!state.Upgrade.IsInvalid)
-                sessionUpgrades++; ;
+                sessionUpgrades++;
                 // Snapshots made from level-ups have no currency values, so this line needs those
                 // BigNum fields to work when left at their defaults.
                 csv += state.Time.TotalHours + "," + state.TotalCurrency.Value + "," + state.CurrencyPerSecond.Value + "," + state.AutoTapsPerSecond.Value + "," + state.TapsMultiplier.Value + "," + upgrade + "\n";
@@ -459,7 +459,7 @@ public class IncrementalSimulator
             for (var iperc = 0; iperc < perc.Length; iperc++)
             {
                 var amountFrom = incremental.GetAmount(fromEnum);
-                amountFrom.Amount = amountFrom.Amount * (BigNum)(double)perc[iperc];
+                amountFrom.Amount = amountFrom.Amount * (BigNum)perc[iperc];
                 incremental.Exchange(amountFrom, price.Currency);
                 if (incremental.CanBuy(upgrade))
                 {

@@ -232,7 +232,7 @@ public class IncrementalState : IKeyBasedSerializable
 
             if(currentDinos < GameVars.DinoCosts.Count)
             {
-                price = GameVars.DinoCosts[(currentDinos)];
+                price = GameVars.DinoCosts[currentDinos];
             }
             else
             {
@@ -659,7 +659,7 @@ public class IncrementalState : IKeyBasedSerializable
     {
         get
         {
-            return PrestigeMultiplier * Mathf.Max(1, SaveManager.Current.Multiplier) * (applyAdMultiplier ? SaveManager.Current.AdBoostMultiplier : 1); ;
+            return PrestigeMultiplier * Mathf.Max(1, SaveManager.Current.Multiplier) * (applyAdMultiplier ? SaveManager.Current.AdBoostMultiplier : 1);
         }
     }
 
@@ -903,7 +903,7 @@ public class IncrementalState : IKeyBasedSerializable
     /// </summary>
     public double ExchangeRate(IncrementalCurrency currencySource, IncrementalCurrency currencyTarget)
     {
-        return GameVars.ExchangeRates[(int)currencySource] * 1d / GameVars.ExchangeRates[(int)currencyTarget];
+        return GameVars.ExchangeRates[(int)currencySource] / GameVars.ExchangeRates[(int)currencyTarget];
     }
 
     public BigNum CurrencyTotal

@@ -160,8 +160,7 @@ public class Mission
         aSource.SetLocalizedKey("RewardType" + rewardType.ToString());
         if (rewardType == Mission.RewardType.Time)
         {
-            var ts = TimeSpan.FromSeconds(rewardAmount);
-            aSource.SetString("a", GuiHelper.TimeToString(ts));
+            aSource.SetString("a", GuiHelper.TimeToString(TimeSpan.FromSeconds(rewardAmount)));
         }
         else
         {

@@ -46,8 +46,7 @@ public class NotificationsByTimeSlots
             curState.Update(adBoost - lastUpdate, SaveManager.Current.AdBoostSeconds - lastUpdate);
             lastUpdate += adBoost;
 
-            string message = I2.Loc.ScriptLocalization.NotificationAdBoostEnd;
-            registry.Add(new NotificationConfig { Time = DateTime.Now + TimeSpan.FromSeconds(SaveManager.Current.AdBoostSeconds), Message = message });
+            registry.Add(new NotificationConfig { Time = DateTime.Now + TimeSpan.FromSeconds(SaveManager.Current.AdBoostSeconds), Message = I2.Loc.ScriptLocalization.NotificationAdBoostEnd });
 
             notificationIndex = ShortTermNotificationBoundary;
         }
@@ -115,8 +114,7 @@ public class NotificationsByTimeSlots
                         ageUnlocked = true;
                         newNotificationStep = true;
 
-                        var message = curState.NextAge().Notification;
-                        registry.Add(new NotificationConfig { Time = DateTime.Now + time, Message = message });
+                        registry.Add(new NotificationConfig { Time = DateTime.Now + time, Message = curState.NextAge().Notification });
 
                         // After an era notice in a short-term slot, building checks for that slot
                         // are skipped.
@@ -166,8 +164,7 @@ public class NotificationsByTimeSlots
                         newNotificationStep = true;
                         unlockedBuildings.Add(type);
 
-                        var message = type.Notification;
-                        registry.Add(new NotificationConfig { Time = DateTime.Now + time, Message = message });
+                        registry.Add(new NotificationConfig { Time = DateTime.Now + time, Message = type.Notification });
                     }
                 }
                 else
@@ -194,9 +191,7 @@ public class NotificationsByTimeSlots
                     dinoUnlocked = true;
                     newNotificationStep = true;
 
-                    var message = I2.Loc.ScriptLocalization.NotificationDinosaur;
-
-                    registry.Add(new NotificationConfig { Time = DateTime.Now + time, Message = message });
+                    registry.Add(new NotificationConfig { Time = DateTime.Now + time, Message = I2.Loc.ScriptLocalization.NotificationDinosaur });
                 }
             }
         }

@@ -22,7 +22,7 @@ public class ResourceList<T, Ts> : ScriptableObject where T : ResourceType where
 			// The list is cached once; edits to SerializeList after first access are not seen
 			// until Reload.
 			if(list == null)
-				list = (Instance as ResourceList<T, Ts>).SerializeList;
+				list = Instance.SerializeList;
 			return list;
 		}
 	}

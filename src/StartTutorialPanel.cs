@@ -135,8 +135,7 @@ public class StartTutorialPanel : Panel {
     }
     // Keeps the buy-farm prompt over the first building site each frame; skipped until the game is
     // ready.
-    var pos = Game.Instance.World.BuildingSites [0].Content.transform.position;
-    BuyFarm.Position(pos);
+    BuyFarm.Position(Game.Instance.World.BuildingSites [0].Content.transform.position);
   }
 
   public void Next () {

@@ -207,7 +207,7 @@ public class StepsTutorial : MonoBehaviour
         else if (step.stepType == TutorialStep.StepType.WaitTaps)
         {
             BigNum taps = Game.Instance.Incremental.GetAmount(IncrementalCurrency.Taps).Amount;
-            if (taps - (BigNum)(double)m_LastTaps >= (BigNum)(double)step.amount)
+            if (taps - (BigNum)m_LastTaps >= (BigNum)step.amount)
                 Next();
         }
         else if (step.stepType == TutorialStep.StepType.WaitTimeline)

@@ -122,7 +122,7 @@ public class TechAgeItem : GuiView {
     if (totalCount > 0) {
       // Bar width is the fraction bought times the item width, e.g. 3 of 12 techs on a 400 wide
       // item gives 100.
-      ProgressLine.sizeDelta = new UnityEngine.Vector2 ((float)boughtCount * RectTransform.sizeDelta.x / (float)totalCount, ProgressLine.sizeDelta.y);
+      ProgressLine.sizeDelta = new UnityEngine.Vector2 (boughtCount * RectTransform.sizeDelta.x / totalCount, ProgressLine.sizeDelta.y);
     }
     NewMarker.SetActive (hasNewTech);
     UpdateTutorialState ();

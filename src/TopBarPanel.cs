@@ -31,7 +31,7 @@ public class TopBarPanel : Panel {
 
         // Default values.
         IncrementalAmount taps =
-            Game.Instance.Incremental.GetAmount((IncrementalCurrency) (Game.Instance.Incremental.UseSingleCurrency ? IncrementalCurrency.Dollars : IncrementalCurrency.Taps));
+            Game.Instance.Incremental.GetAmount(Game.Instance.Incremental.UseSingleCurrency ? IncrementalCurrency.Dollars : IncrementalCurrency.Taps);
         
         // Taps.
         TapsIcon.sprite = Game.Instance.GetCurrencySprite(taps.Currency);

@@ -88,7 +88,7 @@ public class Ufo : MonoBehaviour
 			// Reward equals currency per second over a time between the min and max reward times,
 			// picked by difficulty.
 			float rewardTime = Mathf.Lerp((float)GameVars.MinUfoRewardTime.TotalSeconds, (float)GameVars.MaxUfoRewardTime.TotalSeconds, difficulty);
-			BigNum reward = (SingletonMonoBehaviour<Game>.Instance.Incremental.CurrencyPerSecond * (BigNum)(double)rewardTime).Round();
+			BigNum reward = (SingletonMonoBehaviour<Game>.Instance.Incremental.CurrencyPerSecond * (BigNum)rewardTime).Round();
 			IncrementalAmount amount = new IncrementalAmount(IncrementalCurrency.Taps, reward);
 			IncrementalCurrency currency = SingletonMonoBehaviour<Game>.Instance.Incremental.Buildings[Random.Range(0, SingletonMonoBehaviour<Game>.Instance.Incremental.Buildings.Count)].GenerationCurrency(SingletonMonoBehaviour<Game>.Instance.Incremental);
 			amount = SingletonMonoBehaviour<Game>.Instance.Incremental.AmountToCurrency(amount, currency);
@@ -119,8 +119,7 @@ public class Ufo : MonoBehaviour
 
 	private void UpdateRotation()
 	{
-		Vector3 position = transform.position;
-		transform.rotation = Quaternion.FromToRotation(Vector3.up, position.normalized);
+		transform.rotation = Quaternion.FromToRotation(Vector3.up, transform.position.normalized);
 	}
 
 	public void Hit()
