@@ -276,9 +276,9 @@ public class BuildingHUDStats : BuildingHUDBase
 
         LeveUpTimeline.Stop();
         LeveUpTimeline.Play();
-        // In single-currency mode the sound at index 7 is used; otherwise the index is the cost
+        // In single-currency mode the Dollars sound is used; otherwise the index is the cost
         // currency. Out-of-range indices play nothing.
-        int currencyIndex = (Game.Instance.Incremental.UseSingleCurrency ? 7 : (int)Building.BuildingType.CostCurrency);
+        int currencyIndex = (Game.Instance.Incremental.UseSingleCurrency ? (int)IncrementalCurrency.Dollars : (int)Building.BuildingType.CostCurrency);
         if (currencyIndex < CurrencyAudio.Length)
         {
             // A new sound waits until the previous one has finished, so rapid holds do not pile up

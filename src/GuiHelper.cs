@@ -29,7 +29,7 @@ public class GuiHelper
   {
     if (currencySprites == null)
     {
-      currencySprites = new string[12];
+      currencySprites = new string[(int)IncrementalCurrency.Count];
       for (int i = 0; i < currencySprites.Length; i++)
       {
         currencySprites[i] = "<sprite=" + i + ">";

@@ -420,7 +420,7 @@ public class IncrementalSimulator
         var total = (BigNum)0D;
         // Adds up the value of every currency ranked above the price currency, from 11 down, as if
         // it were all exchanged.
-        for (var from = 11; from > (int)price.Currency; from--)
+        for (var from = (int)IncrementalCurrency.Count - 1; from > (int)price.Currency; from--)
         {
             var fromEnum = (IncrementalCurrency)from;
             var rate = incremental.ExchangeRate(fromEnum, price.Currency);
@@ -453,7 +453,7 @@ public class IncrementalSimulator
         var perc = new [] { 0.1f, 0.5f, 1.0f };
 
         // check our currencies
-        for (var from = (int)price.Currency + 1; from < 12; from++)
+        for (var from = (int)price.Currency + 1; from < (int)IncrementalCurrency.Count; from++)
         {
             var fromEnum = (IncrementalCurrency)from;
             for (var iperc = 0; iperc < perc.Length; iperc++)
