@@ -9,14 +9,8 @@ public class MilestoneDef
     {
         get
         {
-            switch (Type)
-            {
-                case MilestoneType.DinoCapacity:
-                default:
-                    // Every type reads the saved counter that ReportProgress adds to for the
-                    // current milestone.
-                    return SaveManager.Current.CurrentMilestoneCount;
-            }
+            // Every type reads the saved counter that ReportProgress adds to for the current milestone.
+            return SaveManager.Current.CurrentMilestoneCount;
         }
     }
 
